@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
+using ATL;
 
 internal partial class Module1
 {
@@ -285,7 +286,7 @@ internal partial class Module1
 
     internal static unsafe void DestroyRemoteInfoDialog(CDlgRemoteInfo* b)
     {
-        DialogOnDestroy((CDialog*)b);
+        OnWndDestroy((CWnd*)b);
     }
 
     internal static unsafe CRuntimeClass* GetRemoteInfoRuntimeClass()
@@ -386,7 +387,7 @@ internal partial class Module1
 
     internal static unsafe void DestroySysSettingsDialog(CDlgSysSettings* b)
     {
-        DialogOnDestroy((CDialog*)b);
+        OnWndDestroy((CWnd*)b);
     }
 
     internal static unsafe int IsSysSettingsFlagOne(CSysSettings* b)
@@ -450,7 +451,7 @@ internal partial class Module1
 
     internal static unsafe void ShowVideoPlayControl(CDlgVideoPlay* b, uint id, int nShow)
     {
-        CWnd* ctrl = GetDlgItemWnd((CWnd*)b, (int)id);
+        CWnd* ctrl = GetDialogItem((CWnd*)b, (int)id);
         // A missing control is skipped.
         if (ctrl != null)
             ShowWnd(ctrl, nShow);
@@ -513,13 +514,13 @@ internal partial class Module1
         UpdateVideoPlayProgress(b, *(int*)((nint)b + 752L));
         // Leaves 1112 disabled and 1114 and 1117 enabled. SwitchVideoPlayControls sets 1112 and
         // 1114 the opposite way.
-        CWnd* ctrl = GetDlgItemWnd((CWnd*)b, 1112);
+        CWnd* ctrl = GetDialogItem((CWnd*)b, 1112);
         if (ctrl != null)
             EnableWnd(ctrl, 0);
-        CWnd* ctrl2 = GetDlgItemWnd((CWnd*)b, 1114);
+        CWnd* ctrl2 = GetDialogItem((CWnd*)b, 1114);
         if (ctrl2 != null)
             EnableWnd(ctrl2, 1);
-        CWnd* ctrl3 = GetDlgItemWnd((CWnd*)b, 1117);
+        CWnd* ctrl3 = GetDialogItem((CWnd*)b, 1117);
         if (ctrl3 != null)
             EnableWnd(ctrl3, 1);
     }
@@ -532,13 +533,13 @@ internal partial class Module1
             apiStopPlayback(num);
             apiStopAudioPlayback(*(int*)((nint)b + 200L));
         }
-        CWnd* ctrl = GetDlgItemWnd((CWnd*)b, 1112);
+        CWnd* ctrl = GetDialogItem((CWnd*)b, 1112);
         if (ctrl != null)
             EnableWnd(ctrl, 1);
-        CWnd* ctrl2 = GetDlgItemWnd((CWnd*)b, 1114);
+        CWnd* ctrl2 = GetDialogItem((CWnd*)b, 1114);
         if (ctrl2 != null)
             EnableWnd(ctrl2, 0);
-        CWnd* ctrl3 = GetDlgItemWnd((CWnd*)b, 1117);
+        CWnd* ctrl3 = GetDialogItem((CWnd*)b, 1117);
         if (ctrl3 != null)
             EnableWnd(ctrl3, 1);
     }
@@ -799,7 +800,7 @@ internal partial class Module1
 
     internal static unsafe int InitPanelInternet(CPanelInternetDev* b)
     {
-        DialogOnInitDialog((CDialog*)b);
+        CallBaseInitDialog((CDialog*)b);
         InitPanelInternetList(b);
         LoadPanelInternetDevices(b);
         return 1;
@@ -824,11 +825,11 @@ internal partial class Module1
         if (*(int*)((nint)b + 4L) == 0)
         {
             CDllIsolationWrapperBase* wrapper = (CDllIsolationWrapperBase*)((byte*)b + 12L);
-            int handle = (int)GetModuleHandleW(GetStringPointer((Base64Encoder*)(nint)wrapper));
+            int handle = (int)GetModuleHandleW(GetStringData((Base64Encoder*)(nint)wrapper));
             *(int*)((nint)b + 4L) = handle;
             if (handle == 0)
             {
-                int wrapper2 = (int)LoadLibraryW(GetStringPointer((Base64Encoder*)(nint)wrapper));
+                int wrapper2 = (int)LoadLibraryW(GetStringData((Base64Encoder*)(nint)wrapper));
                 *(int*)((nint)b + 4L) = wrapper2;
                 bool num = wrapper2 != 0;
                 *(sbyte*)((nint)b + 8L) = (sbyte)(num ? 1 : 0);

@@ -6,7 +6,7 @@ internal partial class Module1
     }
     internal static unsafe int CreateRectRegion(CRgn* region, int x1, int y1, int x2, int y2)
     {
-        return dkp((CGdiObject*)region, (void*)CreateRectRgn(x1, y1, x2, y2));
+        return AttachGdiObject((CGdiObject*)region, (void*)CreateRectRgn(x1, y1, x2, y2));
     }
     /// <summary>
     /// Prepends an 8-byte header node to the list anchored at head and returns the memory just past
@@ -231,10 +231,10 @@ internal partial class Module1
     }
     internal static unsafe void OnFloatWndSize(CAHFloatWnd* wnd, uint nType, int cx, int cy)
     {
-        dkr((CWnd*)wnd);
+        CallDefaultWndProc((CWnd*)wnd);
         // GetWindow with 5 (GW_CHILD) takes the first child, which is resized to fill the new
         // client size.
-        CWnd* child = dks(GetWindow(*(int*)((nint)wnd + 32), 5));
+        CWnd* child = WndFromHandle(GetWindow(*(int*)((nint)wnd + 32), 5));
         if (child != null)
         {
             dkn(child, 0, 0, cx, cy, 1);
@@ -246,16 +246,16 @@ internal partial class Module1
         *(int*)((nint)wnd + 212) = 1;
         SendMessageW(*(int*)((nint)wnd + 32), 133, 0, 0);
         dtm((CWnd*)wnd);
-        return dkr((CWnd*)wnd);
+        return CallDefaultWndProc((CWnd*)wnd);
     }
     internal static unsafe void OnFloatWndLButtonUp(CAHFloatWnd* wnd, uint nHitTest, CPoint point)
     {
-        dkr((CWnd*)wnd);
+        CallDefaultWndProc((CWnd*)wnd);
         if (nHitTest == 23)
         {
             if (*(int*)((nint)wnd + 100) == 0)
             {
-                dpz((CWnd*)wnd, 0);
+                ShowWnd((CWnd*)wnd, 0);
                 *(int*)((nint)wnd + 92) = 0;
             }
         }
@@ -335,20 +335,20 @@ internal partial class Module1
         {
             SendMessageW(*(int*)((nint)wnd + 32), 133, 0, 0);
         }
-        dkr((CWnd*)wnd);
+        CallDefaultWndProc((CWnd*)wnd);
     }
     internal static unsafe void OnFloatWndActivate(CAHFloatWnd* wnd, int bShow, uint nStatus)
     {
         // The active flag stays set only while this window itself has focus.
-        if ((nint)dks(GetFocus()) != (nint)wnd)
+        if ((nint)WndFromHandle(GetFocus()) != (nint)wnd)
         {
             *(int*)((nint)wnd + 212) = 0;
         }
-        dkr((CWnd*)wnd);
+        CallDefaultWndProc((CWnd*)wnd);
     }
     internal static unsafe void OnFloatWndGetMinMaxInfo(CAHFloatWnd* wnd, tagMINMAXINFO* lpMMI)
     {
-        dkr((CWnd*)wnd);
+        CallDefaultWndProc((CWnd*)wnd);
         // While animating, the minimum tracking size drops to 5 x 5 so the window can shrink
         // nearly to nothing.
         if (*(int*)((nint)wnd + 184) != 0)
@@ -377,7 +377,7 @@ internal partial class Module1
     }
     internal static unsafe void OnWndLButtonUpDefault(CWnd* wnd, uint nHitTest, CPoint point)
     {
-        dkr(wnd);
+        CallDefaultWndProc(wnd);
     }
     /// <summary>
     /// A null object yields a null handle instead of a read through null.
@@ -419,7 +419,7 @@ internal partial class Module1
                 cyy(bar);
             }
         }
-        dkr((CWnd*)bar);
+        CallDefaultWndProc((CWnd*)bar);
         // The IsWindow check keeps WM_NCPAINT from being sent to a handle that no longer names a
         // window.
         if (IsWindow(*(int*)((nint)bar + 32)) != 0)
@@ -464,7 +464,7 @@ internal partial class Module1
                     *(int*)((nint)bar + 308) = nIndex;
                     titleField = (CDockPageBar*)((nint)bar + 332);
                     dqp((ATL.FixedBlock*)titleField, (ATL.FixedBlock*)((nint)item + 4));
-                    dqv((CWnd*)bar, doh((ATL.Base64Encoder*)titleField));
+                    dqv((CWnd*)bar, GetStringData((ATL.Base64Encoder*)titleField));
                     SendMessageW(*(int*)((nint)bar + 32), 133, 0, 0);
                     InvalidateRect(*(int*)((nint)bar + 32), 0, 1);
                 }
@@ -510,7 +510,7 @@ internal partial class Module1
     }
     internal static unsafe int OnSizingBarNotify(CSizingControlBar* bar, uint wParam, int lParam)
     {
-        int result = dkr((CWnd*)bar);
+        int result = CallDefaultWndProc((CWnd*)bar);
         uint dockBarId = (uint)(*(int*)((nint)bar + 240));
         switch (dockBarId)
         {
@@ -600,7 +600,7 @@ internal partial class Module1
         ecu((CControlBar*)bar, lpwndpos);
         // The parent's id is cached at +240 after the base handler runs. IsFloatingStyle,
         // IsHorizontalDockStyle, IsDockedVertically and OnSizingBarNotify all read that cache.
-        int dockBarId = dsn(dks(GetParent(*(int*)((nint)bar + 32))));
+        int dockBarId = dsn(WndFromHandle(GetParent(*(int*)((nint)bar + 32))));
         *(int*)((nint)bar + 240) = dockBarId;
         switch (dockBarId)
         {
@@ -634,7 +634,7 @@ internal partial class Module1
         // The child is resized only when bit 32 of the field at +152 is set.
         if ((*(int*)((nint)bar + 152) & 32) != 0)
         {
-            CWnd* child = dks(GetWindow(*(int*)((nint)bar + 32), 5));
+            CWnd* child = WndFromHandle(GetWindow(*(int*)((nint)bar + 32), 5));
             if (child != null)
             {
                 dkn(child, 0, 0, cx, cy, 1);
@@ -855,7 +855,7 @@ internal partial class Module1
         }
         *(int*)((nint)data + 16) = -1;
         *(int*)((nint)data + 4) = -1;
-        SetMenuDataText(data, doh((ATL.Base64Encoder*)@string));
+        SetMenuDataText(data, GetStringData((ATL.Base64Encoder*)@string));
         *(int*)((nint)data + 20) = (int)nFlags;
         *(int*)((nint)data + 24) = (int)nID;
         // With MF_OWNERDRAW (256), the data pointer becomes the item data that is later drawn

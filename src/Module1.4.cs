@@ -68,7 +68,7 @@ internal unsafe partial class Module1 {
         
     internal unsafe static uint GetButtonStyleFlags(CButtonST* button) {
         uint style;
-        style = (uint)dkr((CWnd*)button);
+        style = (uint)CallDefaultWndProc((CWnd*)button);
         // Adds 16 for a default button and 32 otherwise to whatever dkr returns. For example, dkr
         // returning 0x4 on a default button gives 0x14.
         return (button->m_bIsDefault != 0 ? 16u : 32u) | style;
@@ -122,27 +122,27 @@ internal unsafe partial class Module1 {
             result = ddl(nChar, nFlags, pMenu);
         }
         else {
-            result = dkr((CWnd*)button);
+            result = CallDefaultWndProc((CWnd*)button);
         }
         return result;
     }
 
     internal unsafe static void HandleEnableChange(CButtonST* button, int bEnable) {
-        dkr((CWnd*)button);
+        CallDefaultWndProc((CWnd*)button);
         if (bEnable == 0) {
             CWnd* pWndParent;
             CWnd* pWndNext;
             HWND__* hwndWnd;
             // When the button is disabled, focus moves to the next tab item after it. If there is
             // none, focus goes to the parent.
-            pWndParent = dks(GetParent(button->m_hWnd));
-            hwndWnd = button->m_hWnd;
-            pWndNext = dks(GetNextDlgTabItem(pWndParent->m_hWnd, hwndWnd, 0));
+            pWndParent = WndFromHandle(GetParent(button->m_hWnd));
+            hwndWnd = (HWND__*)button->m_hWnd;
+            pWndNext = WndFromHandle(GetNextDlgTabItem(pWndParent->m_hWnd, hwndWnd, 0));
             if (pWndNext != null) {
                 dtm(pWndNext);
             }
             else {
-                dtm(dks(GetParent(button->m_hWnd)));
+                dtm(WndFromHandle(GetParent(button->m_hWnd)));
             }
             if (button->m_bDefault != 0 && button->m_bMouseOnButton != 0) {
                 button->m_bMouseOnButton = 0;
@@ -153,7 +153,7 @@ internal unsafe partial class Module1 {
     }
 
     internal unsafe static void OnSetFocusReset(CButtonST* button, CWnd* pNewWnd) {
-        dkr((CWnd*)button);
+        CallDefaultWndProc((CWnd*)button);
         if (button->m_bDefault != 0 && button->m_bMouseOnButton != 0) {
             button->m_bMouseOnButton = 0;
             InvalidateRect(button->m_hWnd, null, 1);
@@ -162,7 +162,7 @@ internal unsafe partial class Module1 {
     }
 
     internal unsafe static void OnActivateReset(CButtonST* button, uint nState, CWnd* pWndOther, int bMinimized) {
-        dkr((CWnd*)button);
+        CallDefaultWndProc((CWnd*)button);
         if (nState == 0 && button->m_bDefault != 0 && button->m_bMouseOnButton != 0) {
             button->m_bMouseOnButton = 0;
             InvalidateRect(button->m_hWnd, null, 1);
@@ -171,7 +171,7 @@ internal unsafe partial class Module1 {
     }
 
     internal unsafe static void OnCaptureLostReset(CButtonST* button) {
-        dkr((CWnd*)button);
+        CallDefaultWndProc((CWnd*)button);
         if (button->m_bDefault != 0 && button->m_bMouseOnButton != 0) {
             button->m_bMouseOnButton = 0;
             InvalidateRect(button->m_hWnd, null, 1);
@@ -188,7 +188,7 @@ internal unsafe partial class Module1 {
             // handling is left to dkr.
             return 1;
         }
-        return dkr((CWnd*)button);
+        return CallDefaultWndProc((CWnd*)button);
     }
 
     internal unsafe static int OnTimerClear(CButtonST* button, uint wParam, int lParam) {
@@ -391,7 +391,7 @@ internal unsafe partial class Module1 {
         pbmpOldBkgd = face->m_pbmpBkgd;
         hSourceBitmap = null;
         if (pbmpBkgd != null) {
-            hSourceBitmap = pbmpBkgd->m_hObject;
+            hSourceBitmap = (void*)pbmpBkgd->m_hObject;
         }
         // The face keeps its own copy of the bitmap. If pbmpBkgd is null, there is no source
         // handle for CopyImage.
@@ -399,7 +399,7 @@ internal unsafe partial class Module1 {
         // The old handle is released before the copy is attached, so the same CBitmap object is
         // reused.
         dld((CGdiObject*)pbmpOldBkgd);
-        dkp((CGdiObject*)pbmpOldBkgd, (void*)hCopiedBitmap);
+        AttachGdiObject((CGdiObject*)pbmpOldBkgd, (void*)hCopiedBitmap);
         // The && chain stops at the first failing check. On failure, the valid and dirty flags
         // keep their earlier values and 0 is returned.
         if ((dja(face, pWnd, face->m_pbmpBkgd) != 0) && (djb(face, pWnd, face->m_pbmpBkgd) != 0)
@@ -421,7 +421,7 @@ internal unsafe partial class Module1 {
         int result;
         HDC__* hTargetDC;
         
-        hTargetDC = pTargetDC->m_hDC;
+        hTargetDC = (HDC__*)pTargetDC->m_hDC;
         // The palette is selected and realized only on palette-based devices, which this checks
         // through the attribute DC.
         if ((pPalette != (CPalette*)0x0) && ((GetDeviceCaps(pTargetDC->m_hAttribDC,0x26) & 0x100U) != 0))
@@ -433,7 +433,7 @@ internal unsafe partial class Module1 {
         rasterCaps = GetDeviceCaps(hTargetDC, 38);
         // Devices without BitBlt support draw nothing and return 0.
         if ((rasterCaps & 1U) != 0) {
-            hSourceDC = pSourceDC->m_hDC;
+            hSourceDC = (HDC__*)pSourceDC->m_hDC;
             BitBlt(hTargetDC, nTargetX, nTargetY, nTargetWidth, nTargetHeight, hSourceDC, nSourceX, nSourceY, 0x00CC0020);
             result = 1;
         }
@@ -441,7 +441,7 @@ internal unsafe partial class Module1 {
     }
 
     internal unsafe static char* GetBase64Buffer(CBase64* base64) {
-        return doh((ATL.Base64Encoder*)base64);
+        return GetStringData((ATL.Base64Encoder*)base64);
     }
 
     internal unsafe static int ConvertWideToAnsi(CHttpRequest* request, char* lpwszValue, sbyte** ppszValue, uint* pdwSize) {

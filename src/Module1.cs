@@ -4,6 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
 using System.Threading;
+using ATL;
 using Interop;
 
 internal partial class Module1
@@ -38,7 +39,7 @@ internal partial class Module1
 	{
 		// The native start-up state is checked only on the process branch, because && binds
 		// tighter than ||. Domain initialization alone is enough to return true.
-		return ((byte)((((byte)((NeedsDomainInitialization() ? 1 : 0) != 0) && ((byte)((!domainInitialized) ? 1 : 0) != 0)) || (((byte)((NeedsProcessInitialization() ? 1 : 0) != 0) && ((byte)((!processInitialized) ? 1 : 0) != 0)) && (__native_startup_state == __enative_startup_state.__uninitialized))) ? 1 : 0) != 0);
+		return ((byte)(((((byte)(NeedsDomainInitialization() ? 1 : 0) != 0) && ((byte)((!domainInitialized) ? 1 : 0) != 0)) || ((((byte)(NeedsProcessInitialization() ? 1 : 0) != 0) && ((byte)((!processInitialized) ? 1 : 0) != 0)) && (__native_startup_state == __enative_startup_state.__uninitialized))) ? 1 : 0) != 0);
 	}
 
 	internal unsafe static void ResetAppExitFlag()
@@ -409,12 +410,12 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void OnLButtonDownButton(CButtonPv* button, uint nFlags, CPoint point)
 	{
-		CallDefaultWindowProc((CWnd*)button);
+		CallDefaultWndProc((CWnd*)button);
 		if (*(int*)((byte*)button + 92) != 0)
 		{
-			if ((nint)button != (nint)WindowFromHandle(GetCapture()))
+			if ((nint)button != (nint)WndFromHandle(GetCapture()))
 			{
-				WindowFromHandle(SetCapture(*(int*)((byte*)button + 32)));
+				WndFromHandle(SetCapture(*(int*)((byte*)button + 32)));
 			}
 		}
 		else
@@ -429,7 +430,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void OnKillFocusButton(CButtonPv* button, CWnd* pNewWnd)
 	{
-		CallDefaultWindowProc((CWnd*)button);
+		CallDefaultWndProc((CWnd*)button);
 		if (*(int*)((byte*)button + 92) != 0)
 		{
 			*(int*)((byte*)button + 92) = 0;
@@ -485,12 +486,12 @@ internal partial class Module1
 
 	internal unsafe static CWnd* GetParentWindow(CWnd* window)
 	{
-		return WindowFromHandle(GetParent(*(int*)((byte*)window + 32)));
+		return WndFromHandle(GetParent(*(int*)((byte*)window + 32)));
 	}
 
 	internal unsafe static void OnLButtonDownWnd(CWnd* window, uint nFlags, CPoint point)
 	{
-		CallDefaultWindowProc(window);
+		CallDefaultWndProc(window);
 	}
 
 	internal unsafe static void GetWindowBounds(CWnd* window, tagRECT* lpRect)

@@ -1,0 +1,5 @@
+// The program's start (placeholder until the start issue).
+internal static class Program
+{
+    private static void Main() { }
+}

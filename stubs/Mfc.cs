@@ -63,16 +63,35 @@ internal static unsafe class Mfc
 
     internal static CRuntimeClass* Desc(int obj) => obj == 0 ? null : (CRuntimeClass*)*(int*)obj;
 
-    /// <summary>A new descriptor, kept once per class name.</summary>
-    internal static CRuntimeClass* NewClass(string name, int size, delegate*<CRuntimeClass*> getBase)
+    /// <summary>A class's descriptor, made on the first call and kept by class name; the slots
+    /// are the class's own functions (see CRuntimeClass), null for the MFC base behaviour.</summary>
+    internal static CRuntimeClass* NewClass(string name, int size, delegate*<CRuntimeClass*> getBase, void* map = null,
+        void* ddx = null, void* init = null, void* pretranslate = null, void* subclass = null, void* precreate = null,
+        void* draw = null, void* create = null, void* construct = null)
     {
         if (Classes.TryGetValue(name, out int existing)) return (CRuntimeClass*)existing;
         var c = (CRuntimeClass*)Arena.Alloc((uint)sizeof(CRuntimeClass));
         c->m_lpszClassName = Arena.Text(name);
         c->m_nObjectSize = size;
         c->m_pfnGetBaseClass = getBase;
+        c->GetMessageMap = map;
+        c->DoDataExchange = ddx;
+        c->OnInitDialog = init;
+        c->PreTranslateMessage = pretranslate;
+        c->PreSubclassWindow = subclass;
+        c->PreCreateWindow = precreate;
+        c->OnDraw = draw;
+        c->Create = create;
+        c->Construct = construct;
         Classes[name] = (int)c;
         return c;
+    }
+
+    /// <summary>Puts the class's descriptor at +0 of an object (or of a member object).</summary>
+    internal static void* SetClass(void* obj, CRuntimeClass* c)
+    {
+        *(int*)obj = (int)c;
+        return obj;
     }
 
     /// <summary>The dialog template: its id and each control as (id, kind, style) with kinds
@@ -106,7 +125,7 @@ internal static unsafe class Mfc
     {
         var d = Desc(obj);
         if (d == null || d->GetMessageMap == null) return null;
-        for (var map = d->GetMessageMap((void*)obj); map != null; map = map->pfnGetBaseMap == null ? null : map->pfnGetBaseMap())
+        for (var map = ((delegate*<void*, AFX_MSGMAP*>)d->GetMessageMap)((void*)obj); map != null; map = map->pfnGetBaseMap == null ? null : map->pfnGetBaseMap())
             for (var e = map->lpEntries; e != null && e->nSig != 0; e++)
                 if (e->nMessage == msg && e->nCode == code && id >= e->nID && id <= e->nLastID) return e;
         return null;
@@ -190,12 +209,12 @@ internal static unsafe class Mfc
         switch (msg)
         {
             case 272:
-                return d != null && d->OnInitDialog != null ? d->OnInitDialog((void*)w.Object) : Module1.CallBaseInitDialog((CDialog*)w.Object);
+                return d != null && d->OnInitDialog != null ? ((delegate*<void*, int>)d->OnInitDialog)((void*)w.Object) : Module1.CallBaseInitDialog((CDialog*)w.Object);
             case 15:
                 if (d != null && d->OnDraw != null)
                 {
                     int dc = Win32.GdiNew("dc");
-                    d->OnDraw((void*)w.Object, Module1.dkz(dc));
+                    ((delegate*<void*, CDC*, void>)d->OnDraw)((void*)w.Object, Module1.dkz(dc));
                     Win32.Gdi.Remove(dc);
                 }
                 return 0;
@@ -313,7 +332,7 @@ internal static unsafe class Mfc
             for (var w = Win32.Get(hwnd); w != null; w = Win32.Get(w.Parent))
             {
                 var d = Desc(w.Object);
-                if (d != null && d->PreTranslateMessage != null ? d->PreTranslateMessage((void*)w.Object, m) != 0
+                if (d != null && d->PreTranslateMessage != null ? ((delegate*<void*, tagMSG*, int>)d->PreTranslateMessage)((void*)w.Object, m) != 0
                     : w.Kind == "dialog" && w.Object != 0 && Module1.DialogPreTranslateMessage((CDialog*)w.Object, m) != 0) return true;
             }
             return false;
@@ -331,7 +350,7 @@ internal static unsafe class Mfc
         dx->m_pDlgWnd = obj;
         try
         {
-            d->DoDataExchange((void*)obj, dx);
+            ((delegate*<void*, CDataExchange*, void>)d->DoDataExchange)((void*)obj, dx);
             return 1;
         }
         catch (CUserException) { return 0; }
@@ -346,9 +365,9 @@ internal static unsafe class Mfc
         var d = (CRuntimeClass*)c;
         void* obj = Module1.@new((uint)d->m_nObjectSize);
         *(int*)obj = c;
-        if (d->m_pfnConstruct != null) obj = d->m_pfnConstruct(obj);
+        if (d->Construct != null) obj = ((delegate*<void*, void*>)d->Construct)(obj);
         CWnd* frame = Module1.WndFromHandle(Host.MainFrame);
-        int ok = d->Create != null ? d->Create(obj, (char*)d->m_nTemplateId, frame) : Module1.CreateDialogWindow((CDialog*)obj, d->m_nTemplateId, frame);
+        int ok = d->Create != null ? ((delegate*<void*, char*, CWnd*, int>)d->Create)(obj, (char*)d->m_nTemplateId, frame) : Module1.CreateDialogWindow((CDialog*)obj, d->m_nTemplateId, frame);
         if (ok == 0) { Host.Print($"open {name} failed"); return 0; }
         int hwnd = *(int*)((byte*)obj + 32);
         if (Win32.Get(hwnd) is Wnd w && !w.Visible) Module1.ShowWindowByHandle((uint)hwnd, 5);

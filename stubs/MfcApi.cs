@@ -92,7 +92,7 @@ internal unsafe partial class Module1
         Mfc.Attach(c.Handle, (int)obj);
         Host.Print($"Subclass {Host.Name(c.Handle)}");
         var d = Mfc.Desc((int)obj);
-        if (d != null && d->PreSubclassWindow != null) d->PreSubclassWindow(obj);
+        if (d != null && d->PreSubclassWindow != null) ((delegate*<void*, void>)d->PreSubclassWindow)(obj);
         return 1;
     }
 
@@ -397,6 +397,7 @@ internal unsafe partial class Module1
     internal static unsafe CRuntimeClass* GetFrameWndRuntimeClass() => Mfc.NewClass("CFrameWnd", 232, &GetWndRuntimeClass);
     internal static unsafe CRuntimeClass* GetViewRuntimeClass() => Mfc.NewClass("CView", 96, &GetWndRuntimeClass);
     internal static unsafe CRuntimeClass* GetDocumentRuntimeClass() => Mfc.NewClass("CDocument", 80, &GetObjectRuntimeClass);
+    internal static unsafe CRuntimeClass* GetButtonRuntimeClass() => Mfc.NewClass("CButton", 84, &GetWndRuntimeClass);
     internal static unsafe CRuntimeClass* GetSliderRuntimeClass() => Mfc.NewClass("CSliderCtrl", 84, &GetWndRuntimeClass);
     internal static unsafe CRuntimeClass* GetControlBarRuntimeClass() => Mfc.NewClass("CControlBar", 160, &GetWndRuntimeClass);
     /// <summary>RUNTIME_CLASS of the floating mini-frame.</summary>

@@ -21,7 +21,12 @@ internal unsafe struct AFX_MSGMAP_ENTRY
     [FieldOffset(24)] internal void* pfn;
 }
 
-/// <summary>The class descriptor at +0 of every object of the program's classes.</summary>
+/// <summary>The class descriptor at +0 of every object of the program's classes. The virtual
+/// function slots hold the program's functions (null: the MFC base behaviour):
+/// GetMessageMap (obj) -> AFX_MSGMAP*, DoDataExchange (obj, CDataExchange*), OnInitDialog (obj) -> int,
+/// PreTranslateMessage (obj, tagMSG*) -> int, PreSubclassWindow (obj), PreCreateWindow (obj,
+/// tagCREATESTRUCTW*) -> int, OnDraw (obj, CDC*), Create (obj, char* template, CWnd* parent) -> int,
+/// Construct (obj) -> obj.</summary>
 [StructLayout(LayoutKind.Explicit, Size = 128)]
 internal unsafe struct CRuntimeClass
 {
@@ -29,15 +34,15 @@ internal unsafe struct CRuntimeClass
     [FieldOffset(8)] internal int m_nObjectSize;
     [FieldOffset(12)] internal int m_nTemplateId;
     [FieldOffset(16)] internal delegate*<CRuntimeClass*> m_pfnGetBaseClass;
-    [FieldOffset(24)] internal delegate*<void*, void*> m_pfnConstruct;
-    [FieldOffset(32)] internal delegate*<void*, AFX_MSGMAP*> GetMessageMap;
-    [FieldOffset(40)] internal delegate*<void*, CDataExchange*, void> DoDataExchange;
-    [FieldOffset(48)] internal delegate*<void*, int> OnInitDialog;
-    [FieldOffset(56)] internal delegate*<void*, tagMSG*, int> PreTranslateMessage;
-    [FieldOffset(64)] internal delegate*<void*, void> PreSubclassWindow;
-    [FieldOffset(72)] internal delegate*<void*, tagCREATESTRUCTW*, int> PreCreateWindow;
-    [FieldOffset(80)] internal delegate*<void*, CDC*, void> OnDraw;
-    [FieldOffset(88)] internal delegate*<void*, char*, CWnd*, int> Create;
+    [FieldOffset(24)] internal void* Construct;
+    [FieldOffset(32)] internal void* GetMessageMap;
+    [FieldOffset(40)] internal void* DoDataExchange;
+    [FieldOffset(48)] internal void* OnInitDialog;
+    [FieldOffset(56)] internal void* PreTranslateMessage;
+    [FieldOffset(64)] internal void* PreSubclassWindow;
+    [FieldOffset(72)] internal void* PreCreateWindow;
+    [FieldOffset(80)] internal void* OnDraw;
+    [FieldOffset(88)] internal void* Create;
     [FieldOffset(96)] internal int* m_pControls;
     [FieldOffset(104)] internal int m_nControls;
 }

@@ -105,5 +105,4 @@ internal unsafe partial class Module1
     internal static AFX_MSGMAP* cyr() => throw new NotImplementedException("cyr");
     internal static AFX_MSGMAP* czq() => throw new NotImplementedException("czq");
     internal static AFX_MSGMAP* czz() => throw new NotImplementedException("czz");
-    internal static AFX_MSGMAP* dfg() => throw new NotImplementedException("dfg");
 }

@@ -8,7 +8,7 @@ using System.Linq;
 
 internal static unsafe class Host
 {
-    internal static TextWriter Out = Console.Out;
+    internal static TextWriter Out;
     internal static readonly List<string> Lines = new List<string>();
     internal static int MainFrame;
     /// <summary>The message each window is handling now, innermost last, for CWnd::Default.</summary>

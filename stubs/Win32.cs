@@ -256,8 +256,8 @@ internal unsafe partial class Module1
     {
         var w = Win32.Get(hwnd);
         if (w == null) return 0;
-        foreach (var c in Win32.Children(hwnd).ToList()) DestroyWindow(c.Handle);
         Host.Send(hwnd, 2, 0, 0);
+        foreach (var c in Win32.Children(hwnd).ToList()) DestroyWindow(c.Handle);
         Win32.Timers.RemoveAll(t => t.hwnd == hwnd);
         Host.Print($"DestroyWindow {Host.Name(hwnd)}");
         if (Win32.Focus == hwnd) Win32.Focus = 0;

@@ -75,7 +75,6 @@ internal unsafe partial class Module1
     internal static int dja(CGuiFace* face, CWnd* wnd, CBitmap* bitmap) => throw new NotImplementedException("dja");
     internal static int djb(CGuiFace* face, CWnd* wnd, CBitmap* bitmap) => throw new NotImplementedException("djb");
     internal static int djc(CGuiFace* face, CBitmap* bitmap) => throw new NotImplementedException("djc");
-    internal static int dhf(CppSQLite3Query* query, char* field) => throw new NotImplementedException("dhf");
     internal static AFX_MSGMAP* GetAboutDlgThisMessageMap() => throw new NotImplementedException("GetAboutDlgThisMessageMap");
     internal static AFX_MSGMAP* GetFlashThisMessageMap() => throw new NotImplementedException("GetFlashThisMessageMap");
     internal static AFX_MSGMAP* GetLanSearchThisMessageMap() => throw new NotImplementedException("GetLanSearchThisMessageMap");

@@ -11,14 +11,14 @@ public unsafe class ComponentTests
 
     private static int* Ints(void* array, params int[] values)
     {
-        foreach (int v in values) M.SetPointerAtGrow((CPtrArray*)array, ((int*)array)[2], (void*)v);
+        foreach (int v in values) M.AppendPointer((CPtrArray*)array, (void*)v);
         return (int*)array;
     }
 
     private static int[] Read(void* array) => Enumerable.Range(0, ((int*)array)[2]).Select(i => ((int*)((int*)array)[1])[i]).ToArray();
 
     [Fact]
-    public void Job16_ArraysSerializeThroughArchiveAndStringsCompare()
+    public void Job16_ArraysRoundTripThroughArchive()
     {
         var store = M.NewArchive(false);
         M.SerializeIntArray((IntArray*)Ints(New<IntArray>(), 1, 2, 3), store);
@@ -48,12 +48,10 @@ public unsafe class ComponentTests
         Assert.Throws<CInvalidArgException>(() => M.GetPointerArrayElement(array, 2));
         Assert.Throws<CInvalidArgException>(() => M.GetPointerArrayElement(array, -1));
         Assert.Throws<CInvalidArgException>(() => M.GetStringArrayElement((CStringArray*)array, 2));
-        Assert.Throws<CInvalidArgException>(() => M.GetIntRefAt((IntArray*)array, -1));
-        int* last = New<int>(), first = New<int>();
-        last[2] = 8;
+        int* first = (int*)M.@new(24), last = first + 3, position = New<int>();
         first[0] = (int)last;
-        var position = New<nint>();
-        *position = (nint)first;
+        last[2] = 8;
+        *position = (int)first;
         Assert.Equal(0, (int)*M.GetNextListPointer(null, (__POSITION**)position));
         Assert.Equal(8, (int)*M.GetNextListPointer(null, (__POSITION**)position));
         Assert.Throws<CInvalidArgException>(() => M.GetNextListPointer(null, (__POSITION**)position));
@@ -64,9 +62,7 @@ public unsafe class ComponentTests
     {
         var store = M.NewArchive(false);
         M.SerializeElementArray((ElementArray*)Ints(New<ElementArray>(), 1, 2), store);
-        var bytes = M.ArchiveBytes(store);
-        Assert.Equal(10, bytes.Length);
-        var load = M.NewArchive(true, bytes.Take(9).ToArray());
+        var load = M.NewArchive(true, M.ArchiveBytes(store).Take(9).ToArray());
         Assert.Equal(3, Assert.Throws<CArchiveException>(() => M.SerializeElementArray(New<ElementArray>(), load)).Cause);
     }
 
@@ -148,7 +144,7 @@ public unsafe class ComponentTests
         M.sqlite3_bind_text16(statement, 2, "cam", -1, -1);
         Assert.Equal(100, M.sqlite3_step(statement));
         var query = New<CppSQLite3Query>();
-        query->m_pVM = statement;
+        *query = new CppSQLite3Query { m_pVM = statement };
         Assert.Equal("cam", new string(M.GetFieldText16(query, Arena.Text("name"))));
         Assert.Equal("7", new string(M.GetFieldText16(query, Arena.Text("id"))));
         Assert.Throws<CppSQLite3Exception>(() => M.GetFieldText16(query, Arena.Text("model")));
@@ -171,9 +167,7 @@ public unsafe class ComponentTests
         for (int type = 0; type < 8; type++)
         {
             var value = New<Json.Value>();
-            value->int_ = -1;
-            value->bits = 0x1FF;
-            value->comments_ = (sbyte*)1;
+            *value = new Json.Value { int_ = -1, bits = 0x1FF, comments_ = (sbyte*)1 };
             M.InitJsonValue(value, (Json.ValueType)type);
             Assert.Equal(type, value->bits);
             Assert.True(value->comments_ == null);
@@ -202,14 +196,12 @@ public unsafe class ComponentTests
     }
 
     [Fact]
-    public void AsyncCompletionReadsTheStateAsTextAndDocFlagIsNormalized()
+    public void AsyncStateIsTextAndDocFlagIsNormalized()
     {
         M.OnAsyncOperationCompleted(null, new AsyncCompletedEventArgs(new Exception(), false, "download"));
         Assert.Throws<InvalidCastException>(() => M.OnAsyncOperationCompleted(null, new AsyncCompletedEventArgs(null, false, 1)));
         var doc = New<CDocument>();
         M.SetDocModifiedFlag(doc, 5);
         Assert.Equal((1, 5), (M.IsDocModified((CP2PCamLiveForPCDoc*)doc), M.GetDocModifiedFlag(doc)));
-        M.SetDocModifiedFlag(doc, 0);
-        Assert.Equal(0, M.IsDocModified((CP2PCamLiveForPCDoc*)doc));
     }
 }

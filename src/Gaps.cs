@@ -44,7 +44,6 @@ internal unsafe partial class Module1
     internal static void UpdateVideoPlayProgress(CDlgVideoPlay* dialog, int position) => throw new NotImplementedException("UpdateVideoPlayProgress");
     internal static void ShowListEventPrimary(CDlgListEvent* dialog) => throw new NotImplementedException("ShowListEventPrimary");
     internal static void ShowListEventSecondary(CDlgListEvent* dialog) => throw new NotImplementedException("ShowListEventSecondary");
-    internal static void SubmitSysLogin(CDlgSysLogin* dialog) => throw new NotImplementedException("SubmitSysLogin");
     internal static int SetupPanTiltControls(CDialogPanTilt* dialog) => throw new NotImplementedException("SetupPanTiltControls");
     internal static void LoadPasswdFields(CDevModifyPasswd* dialog) => throw new NotImplementedException("LoadPasswdFields");
     internal static void InitPanelInternetList(CPanelInternetDev* panel) => throw new NotImplementedException("InitPanelInternetList");
@@ -77,7 +76,6 @@ internal unsafe partial class Module1
     internal static int djc(CGuiFace* face, CBitmap* bitmap) => throw new NotImplementedException("djc");
     internal static int dhf(CppSQLite3Query* query, char* field) => throw new NotImplementedException("dhf");
     internal static AFX_MSGMAP* GetAboutDlgThisMessageMap() => throw new NotImplementedException("GetAboutDlgThisMessageMap");
-    internal static AFX_MSGMAP* GetFlashThisMessageMap() => throw new NotImplementedException("GetFlashThisMessageMap");
     internal static AFX_MSGMAP* GetLanSearchThisMessageMap() => throw new NotImplementedException("GetLanSearchThisMessageMap");
     internal static AFX_MSGMAP* GetListEventThisMessageMap() => throw new NotImplementedException("GetListEventThisMessageMap");
     internal static AFX_MSGMAP* GetLiveViewThisMessageMap() => throw new NotImplementedException("GetLiveViewThisMessageMap");
@@ -88,8 +86,6 @@ internal unsafe partial class Module1
     internal static AFX_MSGMAP* GetPanelLocalThisMessageMap() => throw new NotImplementedException("GetPanelLocalThisMessageMap");
     internal static AFX_MSGMAP* GetRemoteSettingsThisMessageMap() => throw new NotImplementedException("GetRemoteSettingsThisMessageMap");
     internal static AFX_MSGMAP* GetStaticExThisMessageMap() => throw new NotImplementedException("GetStaticExThisMessageMap");
-    internal static AFX_MSGMAP* GetSysLoginThisMessageMap() => throw new NotImplementedException("GetSysLoginThisMessageMap");
-    internal static AFX_MSGMAP* GetSysSettingsThisMessageMap() => throw new NotImplementedException("GetSysSettingsThisMessageMap");
     internal static AFX_MSGMAP* GetUpdatingFWThisMessageMap() => throw new NotImplementedException("GetUpdatingFWThisMessageMap");
     internal static AFX_MSGMAP* GetVideoPlayThisMessageMap() => throw new NotImplementedException("GetVideoPlayThisMessageMap");
     internal static AFX_MSGMAP* GetButtonStaticMessageMap() => throw new NotImplementedException("GetButtonStaticMessageMap");

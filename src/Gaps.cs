@@ -23,9 +23,6 @@ internal unsafe partial class Module1
     internal static void dbx() => throw new NotImplementedException("dbx");
     internal static CMainFrame* ConstructMainFrame(CMainFrame* frame) => throw new NotImplementedException("ConstructMainFrame");
     internal static CP2PCamLiveForPCView* ConstructLiveView(CP2PCamLiveForPCView* view) => throw new NotImplementedException("ConstructLiveView");
-    internal static CVideo* ConstructVideo(CVideo* video) => throw new NotImplementedException("ConstructVideo");
-    internal static void CreateVideoWindow(CVideo* video, int x, int y, int cx, int cy, CWnd* parent) => throw new NotImplementedException("CreateVideoWindow");
-    internal static void PushVideoFrame(int video, sbyte* data, int size, void* frameInfo, int frameInfoSize) => throw new NotImplementedException("PushVideoFrame");
     internal static void DrawVideoWnds(CVideoWndMgr* manager, CDC* dc) => throw new NotImplementedException("DrawVideoWnds");
     internal static int HitTestVideoWnd(CVideoWndMgr* manager, CPoint point) => throw new NotImplementedException("HitTestVideoWnd");
     internal static void HandleLiveViewTimeout(CP2PCamLiveForPCView* view) => throw new NotImplementedException("HandleLiveViewTimeout");

@@ -88,7 +88,6 @@ internal unsafe partial class Module1
     internal static AFX_MSGMAP* GetCtrlPanel1StaticMessageMap() => throw new NotImplementedException("GetCtrlPanel1StaticMessageMap");
     internal static AFX_MSGMAP* GetDevInfoStaticMessageMap() => throw new NotImplementedException("GetDevInfoStaticMessageMap");
     internal static AFX_MSGMAP* GetEmailSettingStaticMessageMap() => throw new NotImplementedException("GetEmailSettingStaticMessageMap");
-    internal static AFX_MSGMAP* GetEventPlayStaticMessageMap() => throw new NotImplementedException("GetEventPlayStaticMessageMap");
     internal static AFX_MSGMAP* GetPanTiltStaticMessageMap() => throw new NotImplementedException("GetPanTiltStaticMessageMap");
     internal static AFX_MSGMAP* GetPasswdStaticMessageMap() => throw new NotImplementedException("GetPasswdStaticMessageMap");
     internal static AFX_MSGMAP* GetSchRecStaticMessageMap() => throw new NotImplementedException("GetSchRecStaticMessageMap");

@@ -37,8 +37,6 @@ internal unsafe partial class Module1
     internal static void cvt(CVideoWndMgr* manager) => throw new NotImplementedException("cvt");
     internal static void cvp(CVideoWndMgr* manager, int tag) => throw new NotImplementedException("cvp");
     internal static void cvw(CVideoWndMgr* manager, int ioType, sbyte* data, int size, void* obj, uint tag) => throw new NotImplementedException("cvw");
-    internal static void ClearVideoPlay(CDlgVideoPlay* dialog) => throw new NotImplementedException("ClearVideoPlay");
-    internal static void UpdateVideoPlayProgress(CDlgVideoPlay* dialog, int position) => throw new NotImplementedException("UpdateVideoPlayProgress");
     internal static void ShowListEventPrimary(CDlgListEvent* dialog) => throw new NotImplementedException("ShowListEventPrimary");
     internal static void ShowListEventSecondary(CDlgListEvent* dialog) => throw new NotImplementedException("ShowListEventSecondary");
     internal static int SetupPanTiltControls(CDialogPanTilt* dialog) => throw new NotImplementedException("SetupPanTiltControls");
@@ -76,14 +74,12 @@ internal unsafe partial class Module1
     internal static AFX_MSGMAP* GetListEventThisMessageMap() => throw new NotImplementedException("GetListEventThisMessageMap");
     internal static AFX_MSGMAP* GetLiveViewThisMessageMap() => throw new NotImplementedException("GetLiveViewThisMessageMap");
     internal static AFX_MSGMAP* GetMainFrameThisMessageMap() => throw new NotImplementedException("GetMainFrameThisMessageMap");
-    internal static AFX_MSGMAP* GetNiceSliderThisMessageMap() => throw new NotImplementedException("GetNiceSliderThisMessageMap");
     internal static AFX_MSGMAP* GetPTZThisMessageMap() => throw new NotImplementedException("GetPTZThisMessageMap");
     internal static AFX_MSGMAP* GetPanelInternetThisMessageMap() => throw new NotImplementedException("GetPanelInternetThisMessageMap");
     internal static AFX_MSGMAP* GetPanelLocalThisMessageMap() => throw new NotImplementedException("GetPanelLocalThisMessageMap");
     internal static AFX_MSGMAP* GetRemoteSettingsThisMessageMap() => throw new NotImplementedException("GetRemoteSettingsThisMessageMap");
     internal static AFX_MSGMAP* GetStaticExThisMessageMap() => throw new NotImplementedException("GetStaticExThisMessageMap");
     internal static AFX_MSGMAP* GetUpdatingFWThisMessageMap() => throw new NotImplementedException("GetUpdatingFWThisMessageMap");
-    internal static AFX_MSGMAP* GetVideoPlayThisMessageMap() => throw new NotImplementedException("GetVideoPlayThisMessageMap");
     internal static AFX_MSGMAP* GetButtonStaticMessageMap() => throw new NotImplementedException("GetButtonStaticMessageMap");
     internal static AFX_MSGMAP* GetCtrlPanel1StaticMessageMap() => throw new NotImplementedException("GetCtrlPanel1StaticMessageMap");
     internal static AFX_MSGMAP* GetDevInfoStaticMessageMap() => throw new NotImplementedException("GetDevInfoStaticMessageMap");

@@ -23,9 +23,6 @@ internal unsafe partial class Module1
     internal static void dbx() => throw new NotImplementedException("dbx");
     internal static CMainFrame* ConstructMainFrame(CMainFrame* frame) => throw new NotImplementedException("ConstructMainFrame");
     internal static CP2PCamLiveForPCView* ConstructLiveView(CP2PCamLiveForPCView* view) => throw new NotImplementedException("ConstructLiveView");
-    internal static CVideo* ConstructVideo(CVideo* video) => throw new NotImplementedException("ConstructVideo");
-    internal static void CreateVideoWindow(CVideo* video, int x, int y, int cx, int cy, CWnd* parent) => throw new NotImplementedException("CreateVideoWindow");
-    internal static void PushVideoFrame(int video, sbyte* data, int size, void* frameInfo, int frameInfoSize) => throw new NotImplementedException("PushVideoFrame");
     internal static void DrawVideoWnds(CVideoWndMgr* manager, CDC* dc) => throw new NotImplementedException("DrawVideoWnds");
     internal static int HitTestVideoWnd(CVideoWndMgr* manager, CPoint point) => throw new NotImplementedException("HitTestVideoWnd");
     internal static void HandleLiveViewTimeout(CP2PCamLiveForPCView* view) => throw new NotImplementedException("HandleLiveViewTimeout");
@@ -40,8 +37,6 @@ internal unsafe partial class Module1
     internal static void cvt(CVideoWndMgr* manager) => throw new NotImplementedException("cvt");
     internal static void cvp(CVideoWndMgr* manager, int tag) => throw new NotImplementedException("cvp");
     internal static void cvw(CVideoWndMgr* manager, int ioType, sbyte* data, int size, void* obj, uint tag) => throw new NotImplementedException("cvw");
-    internal static void ClearVideoPlay(CDlgVideoPlay* dialog) => throw new NotImplementedException("ClearVideoPlay");
-    internal static void UpdateVideoPlayProgress(CDlgVideoPlay* dialog, int position) => throw new NotImplementedException("UpdateVideoPlayProgress");
     internal static void InitPanelInternetList(CPanelInternetDev* panel) => throw new NotImplementedException("InitPanelInternetList");
     internal static void LoadPanelInternetDevices(CPanelInternetDev* panel) => throw new NotImplementedException("LoadPanelInternetDevices");
     internal static void InitPanelLocalList(CPanelLocalDev* panel) => throw new NotImplementedException("InitPanelLocalList");
@@ -72,14 +67,9 @@ internal unsafe partial class Module1
     internal static int djc(CGuiFace* face, CBitmap* bitmap) => throw new NotImplementedException("djc");
     internal static AFX_MSGMAP* GetLiveViewThisMessageMap() => throw new NotImplementedException("GetLiveViewThisMessageMap");
     internal static AFX_MSGMAP* GetMainFrameThisMessageMap() => throw new NotImplementedException("GetMainFrameThisMessageMap");
-    internal static AFX_MSGMAP* GetNiceSliderThisMessageMap() => throw new NotImplementedException("GetNiceSliderThisMessageMap");
     internal static AFX_MSGMAP* GetPanelInternetThisMessageMap() => throw new NotImplementedException("GetPanelInternetThisMessageMap");
     internal static AFX_MSGMAP* GetPanelLocalThisMessageMap() => throw new NotImplementedException("GetPanelLocalThisMessageMap");
     internal static AFX_MSGMAP* GetStaticExThisMessageMap() => throw new NotImplementedException("GetStaticExThisMessageMap");
-    internal static AFX_MSGMAP* GetVideoPlayThisMessageMap() => throw new NotImplementedException("GetVideoPlayThisMessageMap");
-    internal static AFX_MSGMAP* GetButtonStaticMessageMap() => throw new NotImplementedException("GetButtonStaticMessageMap");
-    internal static AFX_MSGMAP* GetCtrlPanel1StaticMessageMap() => throw new NotImplementedException("GetCtrlPanel1StaticMessageMap");
-    internal static AFX_MSGMAP* GetEventPlayStaticMessageMap() => throw new NotImplementedException("GetEventPlayStaticMessageMap");
     internal static AFX_MSGMAP* cxb() => throw new NotImplementedException("cxb");
     internal static AFX_MSGMAP* cyr() => throw new NotImplementedException("cyr");
     internal static AFX_MSGMAP* czq() => throw new NotImplementedException("czq");

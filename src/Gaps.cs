@@ -20,7 +20,6 @@ internal unsafe partial class Module1
     internal static void AtExitCleanup() => throw new NotImplementedException("AtExitCleanup");
     internal static void FirstExitHandler() => throw new NotImplementedException("FirstExitHandler");
     internal static void SecondExitHandler() => throw new NotImplementedException("SecondExitHandler");
-    internal static void dbx() => throw new NotImplementedException("dbx");
     internal static CMainFrame* ConstructMainFrame(CMainFrame* frame) => throw new NotImplementedException("ConstructMainFrame");
     internal static CP2PCamLiveForPCView* ConstructLiveView(CP2PCamLiveForPCView* view) => throw new NotImplementedException("ConstructLiveView");
     internal static CVideo* ConstructVideo(CVideo* video) => throw new NotImplementedException("ConstructVideo");
@@ -61,13 +60,6 @@ internal unsafe partial class Module1
     internal static uint dgh(CButtonST* button, HBITMAP__* bitmapIn, uint transIn, HBITMAP__* bitmapOut, uint transOut, HBITMAP__* bitmapDis, uint transDis) => throw new NotImplementedException("dgh");
     internal static uint dgk(CButtonST* button, CDC* dc, tagRECT* rect) => throw new NotImplementedException("dgk");
     internal static void HandleButtonPress(CButtonPv* button) => throw new NotImplementedException("HandleButtonPress");
-    internal static int dcz(BCMenu* menu, ushort resource) => throw new NotImplementedException("dcz");
-    internal static void dcr(BCMenu* menu, tagDRAWITEMSTRUCT* item) => throw new NotImplementedException("dcr");
-    internal static void dct(BCMenu* menu, tagDRAWITEMSTRUCT* item) => throw new NotImplementedException("dct");
-    internal static int ddw() => throw new NotImplementedException("ddw");
-    internal static int dco(CMenu* menu) => throw new NotImplementedException("dco");
-    internal static int ddl(uint nChar, uint nFlags, CMenu* menu) => throw new NotImplementedException("ddl");
-    internal static Win32Type IsShellType() => throw new NotImplementedException("IsShellType");
     internal static void cxw(int wnd) => throw new NotImplementedException("cxw");
     internal static int cys(CDockPageBar* bar, tagCREATESTRUCTW* cs) => throw new NotImplementedException("cys");
     internal static void cyy(CDockPageBar* bar) => throw new NotImplementedException("cyy");

@@ -11,6 +11,6 @@ internal unsafe partial class Module1
     internal static uint onExitListSize, __exit_list_size_app_domain;
     internal static Progress.State uploadProgress, downloadProgress, scanProgress, backupProgress;
     internal static Win32Type bib;
-    internal static int bim, bin;
+    internal static int bim = 1, bin;
     internal static CP2PCamLiveForPCView* g_P2PCamLiveForPCView;
 }

@@ -38,7 +38,7 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Explicit, Size = 216)] internal partial struct CAHFloatWnd { }
 [StructLayout(LayoutKind.Explicit, Size = 8)] internal struct CPageItem { }
 [StructLayout(LayoutKind.Explicit, Size = 16)] internal struct CFullScreenHandler { }
-[StructLayout(LayoutKind.Explicit, Size = 8)] internal struct BCMenu { }
+[StructLayout(LayoutKind.Explicit, Size = 28)] internal struct BCMenu { }
 [StructLayout(LayoutKind.Explicit, Size = 40)] internal struct BCMenuData { }
 [StructLayout(LayoutKind.Explicit, Size = 1780)] internal struct CDevInfo { }
 [StructLayout(LayoutKind.Explicit, Size = 40)] internal struct CSysSettings { }
@@ -95,7 +95,7 @@ internal partial struct CAHFloatWnd
     [StructLayout(LayoutKind.Explicit, Size = 16)] internal struct BORDER_WIDTH { }
 }
 
-internal enum Win32Type { Win95, Win98, WinME, WinNT, Win2000, WinXP }
+internal enum Win32Type { Win32s, WinNT3, Win95, Win98, WinME, WinNT, Win2000, WinXP }
 
 internal struct Progress
 {

@@ -58,9 +58,6 @@ internal unsafe partial class Module1
     internal static void LoadPanelSettings(CCtrlPanel1* panel) => throw new NotImplementedException("LoadPanelSettings");
     internal static void ResetWindowState(uint hwnd) => throw new NotImplementedException("ResetWindowState");
     internal static void StartWindowTimer(int hwnd, uint id) => throw new NotImplementedException("StartWindowTimer");
-    internal static uint dgh(CButtonST* button, HBITMAP__* bitmapIn, uint transIn, HBITMAP__* bitmapOut, uint transOut, HBITMAP__* bitmapDis, uint transDis) => throw new NotImplementedException("dgh");
-    internal static uint dgk(CButtonST* button, CDC* dc, tagRECT* rect) => throw new NotImplementedException("dgk");
-    internal static void HandleButtonPress(CButtonPv* button) => throw new NotImplementedException("HandleButtonPress");
     internal static int dcz(BCMenu* menu, ushort resource) => throw new NotImplementedException("dcz");
     internal static void dcr(BCMenu* menu, tagDRAWITEMSTRUCT* item) => throw new NotImplementedException("dcr");
     internal static void dct(BCMenu* menu, tagDRAWITEMSTRUCT* item) => throw new NotImplementedException("dct");
@@ -68,13 +65,6 @@ internal unsafe partial class Module1
     internal static int dco(CMenu* menu) => throw new NotImplementedException("dco");
     internal static int ddl(uint nChar, uint nFlags, CMenu* menu) => throw new NotImplementedException("ddl");
     internal static Win32Type IsShellType() => throw new NotImplementedException("IsShellType");
-    internal static void cxw(int wnd) => throw new NotImplementedException("cxw");
-    internal static int cys(CDockPageBar* bar, tagCREATESTRUCTW* cs) => throw new NotImplementedException("cys");
-    internal static void cyy(CDockPageBar* bar) => throw new NotImplementedException("cyy");
-    internal static CRuntimeClass* ecw() => throw new NotImplementedException("ecw");
-    internal static int dja(CGuiFace* face, CWnd* wnd, CBitmap* bitmap) => throw new NotImplementedException("dja");
-    internal static int djb(CGuiFace* face, CWnd* wnd, CBitmap* bitmap) => throw new NotImplementedException("djb");
-    internal static int djc(CGuiFace* face, CBitmap* bitmap) => throw new NotImplementedException("djc");
     internal static int dhf(CppSQLite3Query* query, char* field) => throw new NotImplementedException("dhf");
     internal static AFX_MSGMAP* GetAboutDlgThisMessageMap() => throw new NotImplementedException("GetAboutDlgThisMessageMap");
     internal static AFX_MSGMAP* GetFlashThisMessageMap() => throw new NotImplementedException("GetFlashThisMessageMap");
@@ -87,12 +77,10 @@ internal unsafe partial class Module1
     internal static AFX_MSGMAP* GetPanelInternetThisMessageMap() => throw new NotImplementedException("GetPanelInternetThisMessageMap");
     internal static AFX_MSGMAP* GetPanelLocalThisMessageMap() => throw new NotImplementedException("GetPanelLocalThisMessageMap");
     internal static AFX_MSGMAP* GetRemoteSettingsThisMessageMap() => throw new NotImplementedException("GetRemoteSettingsThisMessageMap");
-    internal static AFX_MSGMAP* GetStaticExThisMessageMap() => throw new NotImplementedException("GetStaticExThisMessageMap");
     internal static AFX_MSGMAP* GetSysLoginThisMessageMap() => throw new NotImplementedException("GetSysLoginThisMessageMap");
     internal static AFX_MSGMAP* GetSysSettingsThisMessageMap() => throw new NotImplementedException("GetSysSettingsThisMessageMap");
     internal static AFX_MSGMAP* GetUpdatingFWThisMessageMap() => throw new NotImplementedException("GetUpdatingFWThisMessageMap");
     internal static AFX_MSGMAP* GetVideoPlayThisMessageMap() => throw new NotImplementedException("GetVideoPlayThisMessageMap");
-    internal static AFX_MSGMAP* GetButtonStaticMessageMap() => throw new NotImplementedException("GetButtonStaticMessageMap");
     internal static AFX_MSGMAP* GetCtrlPanel1StaticMessageMap() => throw new NotImplementedException("GetCtrlPanel1StaticMessageMap");
     internal static AFX_MSGMAP* GetDevInfoStaticMessageMap() => throw new NotImplementedException("GetDevInfoStaticMessageMap");
     internal static AFX_MSGMAP* GetEmailSettingStaticMessageMap() => throw new NotImplementedException("GetEmailSettingStaticMessageMap");
@@ -101,8 +89,4 @@ internal unsafe partial class Module1
     internal static AFX_MSGMAP* GetPasswdStaticMessageMap() => throw new NotImplementedException("GetPasswdStaticMessageMap");
     internal static AFX_MSGMAP* GetSchRecStaticMessageMap() => throw new NotImplementedException("GetSchRecStaticMessageMap");
     internal static AFX_MSGMAP* GetWifiStaticMessageMap() => throw new NotImplementedException("GetWifiStaticMessageMap");
-    internal static AFX_MSGMAP* cxb() => throw new NotImplementedException("cxb");
-    internal static AFX_MSGMAP* cyr() => throw new NotImplementedException("cyr");
-    internal static AFX_MSGMAP* czq() => throw new NotImplementedException("czq");
-    internal static AFX_MSGMAP* czz() => throw new NotImplementedException("czz");
 }

@@ -125,7 +125,7 @@ internal static unsafe class Mfc
     {
         var d = Desc(obj);
         if (d == null || d->GetMessageMap == null) return null;
-        for (var map = ((delegate*<void*, AFX_MSGMAP*>)d->GetMessageMap)((void*)obj); map != null; map = map->pfnGetBaseMap == null ? null : map->pfnGetBaseMap())
+        for (var map = ((delegate*<void*, AFX_MSGMAP*>)d->GetMessageMap)((void*)obj); map != null; map = map->pfnGetBaseMap == null ? null : ((delegate*<AFX_MSGMAP*>)map->pfnGetBaseMap)())
             for (var e = map->lpEntries; e != null && e->nSig != 0; e++)
                 if (e->nMessage == msg && e->nCode == code && id >= e->nID && id <= e->nLastID) return e;
         return null;

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Explicit, Size = 16)]
 internal unsafe struct AFX_MSGMAP
 {
-    [FieldOffset(0)] internal delegate*<AFX_MSGMAP*> pfnGetBaseMap;
+    [FieldOffset(0)] internal void* pfnGetBaseMap; // delegate*<AFX_MSGMAP*>: a field typed with its own struct crashes Mono 6.8
     [FieldOffset(8)] internal AFX_MSGMAP_ENTRY* lpEntries;
 }
 
@@ -33,7 +33,7 @@ internal unsafe struct CRuntimeClass
     [FieldOffset(0)] internal char* m_lpszClassName;
     [FieldOffset(8)] internal int m_nObjectSize;
     [FieldOffset(12)] internal int m_nTemplateId;
-    [FieldOffset(16)] internal delegate*<CRuntimeClass*> m_pfnGetBaseClass;
+    [FieldOffset(16)] internal void* m_pfnGetBaseClass; // delegate*<CRuntimeClass*>, likewise
     [FieldOffset(24)] internal void* Construct;
     [FieldOffset(32)] internal void* GetMessageMap;
     [FieldOffset(40)] internal void* DoDataExchange;

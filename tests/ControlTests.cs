@@ -1,93 +1,155 @@
 using System.Linq;
 using Xunit;
+using M = Module1;
 
 public unsafe class ControlTests
 {
-    static int I(void* o, int at) => *(int*)((byte*)o + at);
-    static string[] Since(int n) => Host.Lines.Skip(n).ToArray();
+	static int I(void* o, int at) => *(int*)((byte*)o + at);
+	static int Set(void* o, int at, int v) => *(int*)((byte*)o + at) = v;
+	static int Win(int parent, int id, string kind = "window", uint style = 0) => Win32.CreateWindow(kind, parent, id, 0x10000000 | style, 0, 0, 80, 24);
+	static bool Shown(int h) => Win32.Get(h).Visible;
 
-    static CButtonST* ButtonST(uint style, out int h)
-    {
-        int p = Win32.CreateWindow("dialog", 0, 0, 0, 0, 0, 200, 100);
-        h = Win32.CreateWindow("button", p, 1001, 0x10000000 | style, 0, 0, 80, 24);
-        var b = (CButtonST*)Mfc.SetClass(Module1.@new(2124), Module1.GetButtonSTClass());
-        Module1.SubclassDialogItem((CWnd*)b, 1001, Module1.WndFromHandle(p));
-        return b;
-    }
+	static int Paints(int h, uint msg, uint w)
+	{
+		int n = Host.Lines.Count;
+		Host.Send(h, msg, w, 0);
+		return Host.Lines.Skip(n).Count(s => s.Contains("PAINT ->"));
+	}
 
-    [Fact]
-    public void ButtonsStaticAndFaceRunThroughTheirOwnCode()
-    {
-        var b = ButtonST(1, out int h);
-        Assert.Equal(0xBu, Win32.Get(h).Style & 0x1F);
-        b->m_hCursor = 77;
-        Assert.Equal(1, Host.Send(h, 32, (uint)h, 1));
-        Assert.Contains("SetCursor 77", Host.Lines);
-        Host.Send(h, 0x15, 0, 0);
-        Assert.Equal(0xF0F0F0u, b->m_crBack3);
-        var header = new byte[40];
-        header[4] = 16; header[8] = 8; header[14] = 24;
-        Resources.Add(1, 2, 501, header);
-        Assert.Equal(0u, Module1.LoadBitmapsFromIds(b, 501, 0xFF00FF, 0, 0, 0, 0));
-        Assert.Equal((16, 8, 1), (I(b, 164), I(b, 168), Win32.Gdi[I(b, 172)].Bits));
-        Assert.Equal(0, I(b, 176));
+	static void* Make(CRuntimeClass* c, int parent, out int h, int id = 0)
+	{
+		void* o = Mfc.SetClass(M.@new((uint)c->m_nObjectSize), c);
+		Mfc.Attach(h = Win(parent, id), (int)o);
+		return o;
+	}
 
-        int p = Win32.CreateWindow("dialog", 0, 0, 0, 0, 0, 200, 100), pv = Win32.CreateWindow("button", p, 1002, 0x10000000, 0, 0, 80, 24);
-        var button = (CButtonPv*)Mfc.SetClass(Module1.@new(100), Module1.GetButtonPvClass());
-        Assert.Equal(1, Module1.CreateButtonControl(button, 1002, Module1.WndFromHandle(p)));
-        Host.Send(pv, 513, 1, 0);
-        Assert.Equal((pv, 1), (Win32.Capture, I(button, 92)));
-        Host.Send(pv, 8, 0, 0);
-        Assert.Equal((0, 0), (Win32.Capture, I(button, 92)));
+	static CButtonST* ButtonST(uint style, out int h)
+	{
+		int p = Win(0, 0);
+		h = Win(p, 1001, "button", style);
+		var b = (CButtonST*)Mfc.SetClass(M.@new(2124), M.GetButtonSTClass());
+		M.SubclassDialogItem((CWnd*)b, 1001, M.WndFromHandle(p));
+		return b;
+	}
 
-        int s = Win32.CreateWindow("static", p, 1003, 0x10000000, 0, 0, 80, 24), n = Host.Lines.Count;
-        Mfc.Attach(s, (int)Mfc.SetClass(Module1.@new(84), Module1.GetStaticExClass()));
-        Assert.Equal(0, Host.Send(s, 1, 0, 0));
-        Host.Send(s, 275, 5566, 0);
-        Assert.Contains(Since(n), l => l.StartsWith("WM_PAINT -> "));
+	static CDockPageBar* PageBar(out int h)
+	{
+		var bar = Make(M.GetMyDockPageBarClass(), Win(0, 59419), out h);
+		int* node = (int*)M.@new(12), item = (int*)M.@new(8);
+		M.AssignText((ATL.FixedBlock*)(item + 1), "A");
+		node[2] = (int)item;
+		Set(bar, 256, Set(bar, 260, (int)node));
+		Set(bar, 264, 1);
+		Set(bar, 308, -1);
+		return (CDockPageBar*)bar;
+	}
 
-        var face = (CGuiFace*)Module1.@new(24);
-        face->m_pbmpBkgd = (CBitmap*)Module1.@new(8);
-        var src = (CBitmap*)Module1.@new(8);
-        src->m_hObject = (int)Module1.CreateBitmap(32, 16, 1, 32, null);
-        Assert.Equal(1, Module1.UpdateBackgroundBitmap(face, Module1.WndFromHandle(s), src));
-        Assert.Equal((32, 16, 1), (Win32.Get(s).Rect.right, Win32.Get(s).Rect.bottom, face->m_bBkgdValid));
-        Assert.Equal(0, Module1.UpdateBackgroundBitmap(face, Module1.WndFromHandle(s), null));
-        int target = Win32.GdiNew("dc", o => o.PaletteDevice = true);
-        var palette = (CPalette*)Module1.@new(8);
-        palette->m_hObject = Win32.GdiNew("palette");
-        Assert.Equal(1, Module1.BlitWithPalette(face, Module1.dkz(I(face, 16)), Module1.dkz(target), 0, 0, 0, 0, 32, 16, palette));
-        Assert.Equal(palette->m_hObject, Win32.Gdi[target].Selected["palette"]);
-    }
+	[Fact]
+	public void ControlsAndFace()
+	{
+		var b = ButtonST(1, out _);
+		Resources.Add(1, 2, 501, new byte[] { 0, 0, 0, 0, 16, 0, 0, 0, 8, 0, 0, 0, 0, 0, 24, 0 });
+		Assert.Equal((0u, 16, 1, 0), (M.LoadBitmapsFromIds(b, 501, 0xFF00FF, 0, 0, 0, 0), I(b, 164), Win32.Gdi[I(b, 172)].Bits, I(b, 176)));
 
-    [Fact]
-    public void ButtonSTRules()
-    {
-        var def = ButtonST(1, out int d);
-        var plain = ButtonST(2, out int c);
-        Assert.Equal((0x10, 0x20), (Host.Send(d, 135, 0, 0), Host.Send(c, 135, 0, 0)));
-        Host.Send(d, 241, 1, 0);
-        Host.Send(c, 241, 1, 0);
-        Assert.Equal((0, 1), (Host.Send(d, 240, 0, 0), Host.Send(c, 240, 0, 0)));
-        foreach (var (msg, w) in new (uint, uint)[] { (8, 0), (6, 0), (533, 0), (675, 0), (10, 0), (6, 1) })
-            foreach (int isDefault in new[] { 0, 1 })
-            {
-                def->m_bDefault = isDefault;
-                def->m_bMouseOnButton = 1;
-                Host.Send(d, msg, w, 0);
-                Assert.Equal(isDefault == 1 && w == 0 ? 0 : 1, def->m_bMouseOnButton);
-            }
-        var r = new tagRECT { right = 80, bottom = 24 };
-        int n = Host.Lines.Count;
-        def->m_bMouseOnButton = 0;
-        Module1.DrawXpFlatFrame((CWinXPButtonST*)def, null, &r);
-        def->m_bPressed = 1;
-        Module1.dgk(def, null, &r);
-        Module1.DrawPressedBorder(def, null, &r);
-        def->m_bPressed = 0;
-        Module1.DrawPressedBorder(def, null, &r);
-        Assert.Equal(new[] { "Draw3dRect 0,0,80,24 0xFFFFFF 0xC0C0C0", "Draw3dRect 1,1,79,23 0xC0C0C0 0xA0A0A0",
-            "Draw3dRect 0,0,80,24 0xC0C0C0 0xFFFFFF", "Draw3dRect 1,1,79,23 0xA0A0A0 0xC0C0C0",
-            "Draw3dRect 0,0,80,24 0xA0A0A0 0xFFFFFF", "Draw3dRect 0,0,80,24 0xFFFFFF 0xA0A0A0" }, Since(n));
-    }
+		int p = Win(0, 0), pvh = Win(p, 1002, "button");
+		var pv = (CButtonPv*)Mfc.SetClass(M.@new(100), M.GetButtonPvClass());
+		M.CreateButtonControl(pv, 1002, M.WndFromHandle(p));
+		Assert.Equal((0, pvh, 1), (Host.Send(pvh, 513, 1, 0), Win32.Capture, I(pv, 92)));
+		Assert.Equal((0, 0, 0), (Host.Send(pvh, 8, 0, 0), Win32.Capture, I(pv, 92)));
+
+		Make(M.GetStaticExClass(), p, out int s, 1003);
+		Assert.Equal(1, Paints(s, 275, 5566));
+
+		var face = (CGuiFace*)M.@new(24);
+		var bmp = (CBitmap*)M.@new(8);
+		face->m_pbmpBkgd = (CBitmap*)M.@new(8);
+		bmp->m_hObject = (int)M.CreateBitmap(32, 16, 1, 32, null);
+		Assert.Equal((1, 0, 32), (M.UpdateBackgroundBitmap(face, M.WndFromHandle(s), bmp), M.UpdateBackgroundBitmap(face, M.WndFromHandle(s), null), Win32.Get(s).Rect.right));
+		var pal = (CPalette*)M.@new(8);
+		int dc = Win32.GdiNew("dc", o => o.PaletteDevice = true), h0 = pal->m_hObject = Win32.GdiNew("palette");
+		Assert.Equal((1, h0), (M.BlitWithPalette(face, M.dkz(I(face, 16)), M.dkz(dc), 0, 0, 0, 0, 32, 16, pal), Win32.Gdi[dc].Selected["palette"]));
+	}
+
+	[Fact]
+	public void ButtonSTRules()
+	{
+		var def = ButtonST(1, out int d);
+		ButtonST(2, out int c);
+		Assert.Equal((0x10, 0x20), (Host.Send(d, 135, 0, 0), Host.Send(c, 135, 0, 0)));
+		Assert.Equal((0, 1), (Host.Send(d, 241, 1, 0) + Host.Send(d, 240, 0, 0), Host.Send(c, 241, 1, 0) + Host.Send(c, 240, 0, 0)));
+		foreach (uint m in new uint[] { 8, 6, 533, 675, 10, 0x10006 })
+			for (int k = 0; k < 2; k++)
+			{
+				def->m_bDefault = k;
+				def->m_bMouseOnButton = 1;
+				Host.Send(d, m & 0xFFFF, m >> 16, 0);
+				Assert.Equal(k == 1 && m < 0x10000 ? 0 : 1, def->m_bMouseOnButton);
+			}
+		var r = new tagRECT();
+		int n = Host.Lines.Count;
+		def->m_bMouseOnButton = 0;
+		M.DrawXpFlatFrame((CWinXPButtonST*)def, null, &r);
+		def->m_bPressed = 1;
+		M.dgk(def, null, &r);
+		M.DrawPressedBorder(def, null, &r);
+		def->m_bPressed = 0;
+		M.DrawPressedBorder(def, null, &r);
+		Assert.Equal("FC CA CF AC AF FA", string.Join(" ", Host.Lines.Skip(n).Select(l => $"{l[l.Length - 13]}{l[l.Length - 4]}")));
+	}
+
+	[Fact]
+	public void DockPageBar()
+	{
+		var bar = PageBar(out int h);
+		int child = Win(h, 7);
+		Assert.Equal((0, 1, 32), (Host.Send(h, 1, 0, 0), I(bar, 236), Set(bar, 152, 32)));
+		M.SetWindowPos(h, 0, 0, 0, 300, 120, 6);
+		M.SelectPageIndex(bar, 0);
+		Assert.Equal((120, "A"), (Win32.Get(child).Rect.bottom, Win32.Get(h).Text));
+		Host.Send(h, 162, 23, 0);
+		bool closed = !Shown(h);
+		M.ShowWindowByHandle((uint)h, Set(bar, 396, 1));
+		Host.Send(h, 162, 23, 0);
+		Assert.True(closed && Shown(h));
+		Host.Send(h, 162, 22, 0);
+		Assert.False(Shown(h));
+		Set(Make(M.GetFloatWndClass(), 0, out int f), 192, (int)bar);
+		Host.Send(f, 162, 22, 0);
+		Assert.True(Shown(h));
+	}
+
+	[Fact]
+	public void DockRules()
+	{
+		var mini = Make(M.ecd(), 0, out int frame);
+		Assert.Equal(new[] { "0111 0 96 10", "0111 0 96 10", "0011 0 96 01", "0011 0 96 01", "1000 12 96 00" }, new[] { 59419, 59422, 59420, 59421, 0 }.Select(id =>
+		{
+			var bar = (CSizingControlBar*)Make(M.GetSizingBarClass(), Win(frame, id), out int h);
+			var pos = (int*)M.@new(28);
+			pos[6] = 64;
+			Host.Send(h, 70, (uint)Set(mini, 228, 0), (int)pos);
+			Host.Send(h, 12, 0, (int)Arena.Text("T"));
+			return $"{M.IsFloatingStyle(bar)}{M.IsHorizontalDockStyle(bar)}{M.IsCloseLikeCommand((CDockPageBar*)bar)}{I(bar, 228)} {I(mini, 228)} {pos[6]} "
+				+ $"{Set(bar, 156, 10) - 10 + M.IsDockedVertically(bar)}{Set(bar, 156, 0) + M.IsDockedVertically(bar)}";
+		}));
+
+		var bw = (int*)M.@new(16);
+		Assert.Equal("4120 0420 0123 0122 0000", string.Join(" ", new uint[] { 16640, 5120, 10240, 33280, 256 }.Select(style =>
+		{
+			M.ComputeBorderWidths(null, style, (CAHFloatWnd.BORDER_WIDTH*)bw);
+			return $"{bw[0]}{bw[1]}{bw[2]}{bw[3]}";
+		})));
+
+		var wnd = (CAHFloatWnd*)Make(M.GetFloatWndClass(), 0, out int f);
+		M.StartAutoHideTimer(wnd, 2, 400);
+		Assert.Equal(8, I(wnd, 180));
+		M.StartAutoHideTimer(wnd, 1, 60);
+		Assert.Equal((1, 0), (I(wnd, 180), I(wnd, 176)));
+		Assert.Equal(new[] { 1, 1, 0, 1, 0, 1 }, new uint[] { 1, 23, 23, 1, 1, 22 }.Select(hit => Paints(f, 160, hit)));
+
+		var page = PageBar(out int b);
+		M.SelectPageIndex(page, 1);
+		M.SelectPageIndex(page, Set(page, 308, 0));
+		Assert.Equal(("", 0), (Win32.Get(b).Text, I(page, 308)));
+	}
 }

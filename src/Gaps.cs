@@ -49,23 +49,8 @@ internal unsafe partial class Module1
     internal static void LoadPanelSettings(CCtrlPanel1* panel) => throw new NotImplementedException("LoadPanelSettings");
     internal static void ResetWindowState(uint hwnd) => throw new NotImplementedException("ResetWindowState");
     internal static void StartWindowTimer(int hwnd, uint id) => throw new NotImplementedException("StartWindowTimer");
-    internal static uint dgh(CButtonST* button, HBITMAP__* bitmapIn, uint transIn, HBITMAP__* bitmapOut, uint transOut, HBITMAP__* bitmapDis, uint transDis) => throw new NotImplementedException("dgh");
-    internal static uint dgk(CButtonST* button, CDC* dc, tagRECT* rect) => throw new NotImplementedException("dgk");
-    internal static void HandleButtonPress(CButtonPv* button) => throw new NotImplementedException("HandleButtonPress");
-    internal static void cxw(int wnd) => throw new NotImplementedException("cxw");
-    internal static int cys(CDockPageBar* bar, tagCREATESTRUCTW* cs) => throw new NotImplementedException("cys");
-    internal static void cyy(CDockPageBar* bar) => throw new NotImplementedException("cyy");
-    internal static CRuntimeClass* ecw() => throw new NotImplementedException("ecw");
-    internal static int dja(CGuiFace* face, CWnd* wnd, CBitmap* bitmap) => throw new NotImplementedException("dja");
-    internal static int djb(CGuiFace* face, CWnd* wnd, CBitmap* bitmap) => throw new NotImplementedException("djb");
-    internal static int djc(CGuiFace* face, CBitmap* bitmap) => throw new NotImplementedException("djc");
     internal static AFX_MSGMAP* GetLiveViewThisMessageMap() => throw new NotImplementedException("GetLiveViewThisMessageMap");
     internal static AFX_MSGMAP* GetMainFrameThisMessageMap() => throw new NotImplementedException("GetMainFrameThisMessageMap");
     internal static AFX_MSGMAP* GetPanelInternetThisMessageMap() => throw new NotImplementedException("GetPanelInternetThisMessageMap");
     internal static AFX_MSGMAP* GetPanelLocalThisMessageMap() => throw new NotImplementedException("GetPanelLocalThisMessageMap");
-    internal static AFX_MSGMAP* GetStaticExThisMessageMap() => throw new NotImplementedException("GetStaticExThisMessageMap");
-    internal static AFX_MSGMAP* cxb() => throw new NotImplementedException("cxb");
-    internal static AFX_MSGMAP* cyr() => throw new NotImplementedException("cyr");
-    internal static AFX_MSGMAP* czq() => throw new NotImplementedException("czq");
-    internal static AFX_MSGMAP* czz() => throw new NotImplementedException("czz");
 }

@@ -4,7 +4,6 @@ using System;
 internal unsafe partial class Module1
 {
     internal static AFX_MSGMAP* GetCtrlPanel1StaticMessageMap() => throw new NotImplementedException("GetCtrlPanel1StaticMessageMap");
-    internal static AFX_MSGMAP* GetButtonStaticMessageMap() => throw new NotImplementedException("GetButtonStaticMessageMap");
     internal static void InitializeModule(Interop.LanguageSupport* support) => throw new NotImplementedException("InitializeModule");
     internal static void UninitializeModule() => throw new NotImplementedException("UninitializeModule");
     internal static void InitializeDefaultDomain() => throw new NotImplementedException("InitializeDefaultDomain");

@@ -73,7 +73,7 @@ internal static unsafe class Mfc
         var c = (CRuntimeClass*)Arena.Alloc((uint)sizeof(CRuntimeClass));
         c->m_lpszClassName = Arena.Text(name);
         c->m_nObjectSize = size;
-        c->m_pfnGetBaseClass = getBase;
+        c->m_pfnGetBaseClass = (void*)getBase;
         c->GetMessageMap = map;
         c->DoDataExchange = ddx;
         c->OnInitDialog = init;
@@ -116,7 +116,7 @@ internal static unsafe class Mfc
             var x = entries[i];
             e[i] = new AFX_MSGMAP_ENTRY { nMessage = x.Msg, nCode = x.Code, nID = x.Id, nLastID = x.LastId == 0 ? x.Id : x.LastId, nSig = (int)x.Sig, pfn = x.Pfn };
         }
-        map->pfnGetBaseMap = getBase;
+        map->pfnGetBaseMap = (void*)getBase;
         map->lpEntries = e;
         return map;
     }
@@ -125,7 +125,7 @@ internal static unsafe class Mfc
     {
         var d = Desc(obj);
         if (d == null || d->GetMessageMap == null) return null;
-        for (var map = ((delegate*<void*, AFX_MSGMAP*>)d->GetMessageMap)((void*)obj); map != null; map = map->pfnGetBaseMap == null ? null : map->pfnGetBaseMap())
+        for (var map = ((delegate*<void*, AFX_MSGMAP*>)d->GetMessageMap)((void*)obj); map != null; map = map->pfnGetBaseMap == null ? null : ((delegate*<AFX_MSGMAP*>)map->pfnGetBaseMap)())
             for (var e = map->lpEntries; e != null && e->nSig != 0; e++)
                 if (e->nMessage == msg && e->nCode == code && id >= e->nID && id <= e->nLastID) return e;
         return null;

@@ -408,7 +408,7 @@ internal unsafe partial class Module1
     /// <summary>CObject::IsKindOf: the object's class or one of its bases.</summary>
     internal static unsafe int ebx(CObject* obj, CRuntimeClass* cls)
     {
-        for (var c = obj == null ? null : Mfc.Desc((int)obj); c != null; c = c->m_pfnGetBaseClass == null ? null : c->m_pfnGetBaseClass())
+        for (var c = obj == null ? null : Mfc.Desc((int)obj); c != null; c = c->m_pfnGetBaseClass == null ? null : ((delegate*<CRuntimeClass*>)c->m_pfnGetBaseClass)())
             if (c == cls) return 1;
         return 0;
     }

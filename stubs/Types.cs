@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Explicit, Size = 16)]
 internal unsafe struct AFX_MSGMAP
 {
-    [FieldOffset(0)] internal delegate*<AFX_MSGMAP*> pfnGetBaseMap;
+    [FieldOffset(0)] internal void* pfnGetBaseMap; // void*: Mono 6.8 crashes loading a struct with a function-pointer field
     [FieldOffset(8)] internal AFX_MSGMAP_ENTRY* lpEntries;
 }
 
@@ -33,7 +33,7 @@ internal unsafe struct CRuntimeClass
     [FieldOffset(0)] internal char* m_lpszClassName;
     [FieldOffset(8)] internal int m_nObjectSize;
     [FieldOffset(12)] internal int m_nTemplateId;
-    [FieldOffset(16)] internal delegate*<CRuntimeClass*> m_pfnGetBaseClass;
+    [FieldOffset(16)] internal void* m_pfnGetBaseClass;
     [FieldOffset(24)] internal void* Construct;
     [FieldOffset(32)] internal void* GetMessageMap;
     [FieldOffset(40)] internal void* DoDataExchange;

@@ -7,7 +7,8 @@ internal unsafe partial class Module1
     internal static __enative_startup_state __native_startup_state;
     internal static uint __native_dllmain_reason = uint.MaxValue, __native_vcclrit_reason = uint.MaxValue;
     internal static nint lockHandle;
-    internal static delegate*<void>* onExitBegin, onExitEnd, __onexitbegin_app_domain, __onexitend_app_domain;
+    // void*, not delegate*<void>*: Mono 6.8 crashes on a pointer to a function pointer in a signature.
+    internal static void* onExitBegin, onExitEnd, __onexitbegin_app_domain, __onexitend_app_domain;
     internal static uint onExitListSize, __exit_list_size_app_domain;
     internal static Progress.State uploadProgress, downloadProgress, scanProgress, backupProgress;
     internal static Win32Type bib;

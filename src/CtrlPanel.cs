@@ -127,7 +127,7 @@ internal unsafe partial class Module1
         int n = 0;
         for (int i = 0; i < *(int*)((byte*)devInfos + 8); i++)
         {
-            var info = (CDevInfo*)*GetPointerArrayElement(devInfos, i);
+            var info = (CDevInfo*)*(int*)GetPointerArrayElement(devInfos, i);
             if ((GetDevInfoValue(info) == 0 ? 1 : 0) != local) continue;
             if (add) AddListItem((CListCtrl*)((byte*)panel + 116), n, GetStringData((Base64Encoder*)((byte*)info + 1724)));
             n++;

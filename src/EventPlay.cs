@@ -13,7 +13,12 @@ internal unsafe partial class Module1
 
     internal static AFX_MSGMAP* GetEventPlayStaticMessageMap() => eventPlayMap != null ? eventPlayMap : eventPlayMap = Mfc.Map(null,
         new Entry(78, unchecked((uint)-16), 1144, 0, AfxSig.v_NMHDR, (delegate*<CDlgEventPlay*, tagNMHDR*, int*, void>)&OnEventPlayNotify),
-        new Entry(2, AfxSig.v_v, (delegate*<CDlgEventPlay*, void>)&OnEventPlayDestroy));
+        new Entry(2, AfxSig.v_v, (delegate*<CDlgEventPlay*, void>)&OnEventPlayDestroy),
+        new Entry(1034, AfxSig.l_wl, (delegate*<CDlgEventPlay*, uint, int, int>)&OnEventPlayProgress));
+
+    /// <summary>Message 1034, posted by the frame callback: the slider (1144) shows the elapsed time at +956.</summary>
+    internal static int OnEventPlayProgress(CDlgEventPlay* b, uint wParam, int lParam)
+        => SendMessageW(*(int*)((byte*)b + 248), 1029u, 1u, *(int*)((byte*)b + 956));
 
     /// <summary>The video, a device object at +404 with the status and frame callbacks taking the
     /// dialog, and the frame gate at +124 opened.</summary>

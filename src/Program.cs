@@ -2,15 +2,6 @@
 // user's input until the frame closes.
 internal static unsafe class Program
 {
-    /// <summary>The descriptors the start registers, so that `open Class` finds them.</summary>
-    internal static readonly System.IntPtr[] Classes =
-    {
-        (System.IntPtr)(delegate*<CRuntimeClass*>)&Module1.GetMainFrameClass, (System.IntPtr)(delegate*<CRuntimeClass*>)&Module1.GetLiveViewClass,
-        (System.IntPtr)(delegate*<CRuntimeClass*>)&Module1.GetLiveDocClass, (System.IntPtr)(delegate*<CRuntimeClass*>)&Module1.GetVideoWndClass,
-        (System.IntPtr)(delegate*<CRuntimeClass*>)&Module1.GetCtrlPanel1Class, (System.IntPtr)(delegate*<CRuntimeClass*>)&Module1.GetPanelLocalClass,
-        (System.IntPtr)(delegate*<CRuntimeClass*>)&Module1.GetPanelInternetClass, (System.IntPtr)(delegate*<CRuntimeClass*>)&Module1.GetButtonSTClass,
-    };
-
     private static void Main()
     {
         Host.Out = System.Console.Out;
@@ -22,7 +13,8 @@ internal static unsafe class Program
     /// video windows, and the control panel beside it.</summary>
     internal static void Start()
     {
-        foreach (var getClass in Classes) ((delegate*<CRuntimeClass*>)getClass)();
+        RegisterClasses();
+        Module1.AddMenuResources();
         Module1.LoadNativeModule(Module1.AllocateNativeHandle((Interop.LanguageSupport*)Module1.@new(4)));
         Module1.InitShellType();
         Module1.RegisterAtExitCleanup();
@@ -39,5 +31,17 @@ internal static unsafe class Program
         var panel = Module1.ConstructCtrlPanel1((CCtrlPanel1*)Module1.@new(21484));
         Module1.CreateDialogWindow((CDialog*)panel, 100, frame);
         Module1.SetWindowPos(*(int*)((byte*)panel + 32), 0, 720, 0, 304, 768, 0x44);
+    }
+
+    /// <summary>Registers the descriptors of the program's windows and dialogs, so that `open Class` finds them.</summary>
+    private static void RegisterClasses()
+    {
+        Module1.GetMainFrameClass(); Module1.GetLiveViewClass(); Module1.GetLiveDocClass(); Module1.GetVideoWndClass();
+        Module1.GetCtrlPanel1Class(); Module1.GetPanelLocalClass(); Module1.GetPanelInternetClass(); Module1.GetButtonSTClass();
+        Module1.GetFlashClass(); Module1.GetSysLoginClass(); Module1.GetSysLoginPWClass(); Module1.GetSysSettingsClass();
+        Module1.GetEventPlayClass(); Module1.GetVideoPlayClass(); Module1.GetDlgDevInfoClass(); Module1.GetDevManageWifiClass();
+        Module1.GetDevModifyPasswdClass(); Module1.GetDlgEmailSettingClass(); Module1.GetDlgDevSchRecClass(); Module1.GetDlgRemoteInfoClass();
+        Module1.GetDlgRemoteSettingsClass(); Module1.GetDlgLanSearchClass(); Module1.GetDlgUpdatingFWClass(); Module1.GetAboutDlgClass();
+        Module1.GetDlgListEventClass(); Module1.GetDlgPTZClass(); Module1.GetDialogPanTiltClass();
     }
 }

@@ -61,7 +61,8 @@ internal unsafe struct CButtonST
     [FieldOffset(32)] internal int m_hWnd;
     [FieldOffset(84)] internal uint m_nTypeStyle;
     [FieldOffset(88)] internal int m_bIsDefault;
-    [FieldOffset(92)] internal int m_bDefault;
+    /// <summary>The same flag: InitButtonStyle sets it as m_bIsDefault, the resets read it as m_bDefault.</summary>
+    [FieldOffset(88)] internal int m_bDefault;
     [FieldOffset(96)] internal int m_bMouseOnButton;
     [FieldOffset(100)] internal int m_bPressed;
     [FieldOffset(104)] internal int m_hCursor;

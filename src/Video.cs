@@ -11,7 +11,7 @@ internal unsafe partial class Module1
     {
         CWnd* owner = (CWnd*)@new(84u);
         *(int*)((byte*)video + 8) = (int)owner;
-        WndCreateChild(owner, 0x50000000u, parent);
+        CreateWindowObject(owner, parent == null ? 0 : parent->m_hWnd, 0, 0x50000000u, 0, 0, 0, 0);
         SetVideoWindowRect(video, x, y, cx, cy);
     }
 

@@ -184,21 +184,9 @@ internal static unsafe class Mfc
                 if ((AfxSig)r->nSig != AfxSig.b_v || stop != 0) return 0;
             }
             var e = FindEntry(obj, msg, code, id);
-            if (e != null)
-            {
-                if (msg == 273 && (AfxSig)e->nSig == AfxSig.l_wl) return Call(e, obj, msg, wParam, lParam);
-                int result = 0;
-                if (msg == 78 && (AfxSig)e->nSig == AfxSig.v_NMHDR) ((delegate*<void*, tagNMHDR*, int*, void>)e->pfn)((void*)obj, (tagNMHDR*)lParam, &result);
-                else Call(e, obj, msg, wParam, lParam);
-                return result;
-            }
-        }
-        else
-        {
-            uint code = 0, id = 0;
-            var e = FindEntry(obj, msg, code, id);
             if (e != null) return Call(e, obj, msg, wParam, lParam);
         }
+        else if (FindEntry(obj, msg, 0, 0) is var e && e != null) return Call(e, obj, msg, wParam, lParam);
         return BaseProc(w, msg, wParam, lParam);
     }
 

@@ -56,11 +56,9 @@ internal unsafe partial class Module1
     /// <summary>Registers the program's callbacks and their parameter with a device object.</summary>
     internal static unsafe int apiSetCallbacks(int obj, delegate*<int, int, void*, uint, void*, void> status,
         delegate*<sbyte*, int, void*, int, uint, void*, void> frame, delegate*<int, sbyte*, int, void*, uint, void*, void> io, void* param, uint tag)
-        => P2P.Get(obj) is Device d ? Set(d, status, frame, io, param, tag) : -1;
-
-    private static unsafe int Set(Device d, delegate*<int, int, void*, uint, void*, void> status,
-        delegate*<sbyte*, int, void*, int, uint, void*, void> frame, delegate*<int, sbyte*, int, void*, uint, void*, void> io, void* param, uint tag)
     {
+        var d = P2P.Get(obj);
+        if (d == null) return -1;
         d.Status = status; d.Frame = frame; d.Io = io; d.Param = param; d.Tag = tag;
         Host.Print($"apiSetCallbacks {d.Handle}");
         return 0;

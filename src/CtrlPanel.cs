@@ -52,7 +52,10 @@ internal unsafe partial class Module1
         new Entry(273, 0, 1, 0, AfxSig.v_v, (delegate*<CPanelLocalDev*, void>)&ApplyPanelLocalSettings),
         new Entry(273, 0, 2, 0, AfxSig.v_v, (delegate*<CPanelLocalDev*, void>)&ClearPanelLocalStatus));
 
-    internal static AFX_MSGMAP* GetPanelInternetThisMessageMap() => panelInternetMap != null ? panelInternetMap : panelInternetMap = Mfc.Map(null);
+    /// <summary>Enter and Esc go to the panel's own pair instead of ending it.</summary>
+    internal static AFX_MSGMAP* GetPanelInternetThisMessageMap() => panelInternetMap != null ? panelInternetMap : panelInternetMap = Mfc.Map(null,
+        new Entry(273, 0, 1, 0, AfxSig.v_v, (delegate*<CPanelInternetDev*, void>)&OnPanelInternetShow),
+        new Entry(273, 0, 2, 0, AfxSig.v_v, (delegate*<CPanelInternetDev*, void>)&OnPanelInternetHide));
 
     /// <summary>The CButtonST members sit 2124 apart from +120 to +19236; +21468 keeps the grid count.</summary>
     internal static CCtrlPanel1* ConstructCtrlPanel1(CCtrlPanel1* panel)
@@ -163,4 +166,32 @@ internal unsafe partial class Module1
     }
 
     internal static void LoadPanelInternetDevices(CPanelInternetDev* panel) => ListDevInfos(panel, 0, true);
+
+    /// <summary>The device store: a device a row, its seven strings and its kind (0 local).</summary>
+    internal const string DeviceStoreSchema = "CREATE TABLE IF NOT EXISTS devices (name TEXT, field1 TEXT, field2 TEXT, field3 TEXT, "
+        + "field4 TEXT, field5 TEXT, field6 TEXT, kind INTEGER NOT NULL DEFAULT 0)";
+
+    /// <summary>Appends a CDevInfo to devInfos for each device in devices.db, made first if missing.</summary>
+    internal static void LoadDevInfos()
+    {
+        void* db = null, statement = null;
+        sqlite3_open("devices.db", &db);
+        sqlite3_prepare16_v2(db, DeviceStoreSchema, -1, &statement, null);
+        sqlite3_step(statement);
+        sqlite3_finalize(statement);
+        sqlite3_prepare16_v2(db, "SELECT * FROM devices", -1, &statement, null);
+        CppSQLite3Query query;
+        query.m_pVM = statement;
+        fixed (char* name = "name", f1 = "field1", f2 = "field2", f3 = "field3", f4 = "field4", f5 = "field5", f6 = "field6", kind = "kind")
+            while (sqlite3_step(statement) == 100)
+            {
+                var info = (CDevInfo*)@new(1780);
+                SetDevInfoFields(info, GetFieldText16(&query, name), GetFieldText16(&query, f1), GetFieldText16(&query, f2),
+                    GetFieldText16(&query, f3), GetFieldText16(&query, f4), GetFieldText16(&query, f5), GetFieldText16(&query, f6));
+                *(int*)((byte*)info + 1776) = sqlite3_column_int(statement, dhf(&query, kind));
+                AppendPointer(devInfos, info);
+            }
+        sqlite3_finalize(statement);
+        sqlite3_close(db);
+    }
 }

@@ -44,7 +44,9 @@ internal unsafe partial class Module1
         new Entry(275, AfxSig.v_u, (delegate*<CDlgFlash*, uint, void>)&OnFlashCountdownTimer),
         new Entry(2, AfxSig.v_v, (delegate*<CDlgFlash*, void>)&ReleaseFlashWindow));
 
-    internal static AFX_MSGMAP* GetSysLoginThisMessageMap() => sysLoginMap != null ? sysLoginMap : sysLoginMap = Mfc.Map(null);
+    /// <summary>OK submits, so every way to it goes through the password check.</summary>
+    internal static AFX_MSGMAP* GetSysLoginThisMessageMap() => sysLoginMap != null ? sysLoginMap : sysLoginMap = Mfc.Map(null,
+        new Entry(273, 0, 1, 0, AfxSig.v_v, (delegate*<CDlgSysLogin*, void>)&SubmitSysLogin));
 
     internal static AFX_MSGMAP* GetSysSettingsThisMessageMap() => sysSettingsMap != null ? sysSettingsMap : sysSettingsMap = Mfc.Map(null,
         new Entry(273, 0, 1, 0, AfxSig.v_v, (delegate*<CDlgSysSettings*, void>)&SaveSysSettings),

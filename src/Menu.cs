@@ -19,21 +19,19 @@ internal unsafe partial class Module1
         return 1;
     }
 
-    private static void Append(void* array, int value) => SetPointerAtGrow((CPtrArray*)array, ((int*)array)[2], (void*)value);
-
     private static void OwnerDrawItems(BCMenu* owner, BCMenu* menu)
     {
         int h = *(int*)((nint)menu + 4);
         int* info = stackalloc int[12];
         FixedBlock text;
         *(int*)&text = (int)dqt(256);
-        Append(menuHandles, h);
+        AppendPointer((CPtrArray*)menuHandles, (void*)h);
         for (int i = 0; i < GetMenuItemCount(h); i++)
         {
             (info[0], info[1], info[9], info[10]) = (48, 0x147, *(int*)&text, 128);
             GetMenuItemInfoW(h, (uint)i, 1, info);
             int sub = info[5];
-            Append((byte*)owner + 8, (int)ModifyMenuItemWithData(menu, (uint)i, (uint)(info[2] | info[3] | (sub != 0 ? 0x510 : 0x500)), (uint)(sub != 0 ? sub : info[4]), &text));
+            AppendPointer((CPtrArray*)((byte*)owner + 8), ModifyMenuItemWithData(menu, (uint)i, (uint)(info[2] | info[3] | (sub != 0 ? 0x510 : 0x500)), (uint)(sub != 0 ? sub : info[4]), &text));
             if (sub != 0) OwnerDrawItems(owner, (BCMenu*)ecl(sub));
         }
         dkc(*(int*)&text);
@@ -139,13 +137,13 @@ internal unsafe partial class Module1
             Fill(hdc, &r, GetSysColor(16));
             return;
         }
+        r.left = s.right + 8;
         if ((state & 8) != 0)
         {
             s.left++; s.top++; s.right--; s.bottom--;
             Fill(hdc, &s, ScaleColorBrightness(hl, 0.8));
             eck(dkz(hdc), &s, hl, hl);
         }
-        r.left = s.right + 8;
         Text(hdc, d[11], r, (state & 2) != 0 ? 16 : 7);
     }
 

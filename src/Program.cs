@@ -10,7 +10,7 @@ internal static unsafe class Program
     }
 
     /// <summary>Module start-up, the exit handlers, the document, the frame, the live view with its
-    /// video windows, and the control panel beside it.</summary>
+    /// video windows, the stored devices, and the control panel beside it.</summary>
     internal static void Start()
     {
         RegisterClasses();
@@ -28,6 +28,7 @@ internal static unsafe class Program
         var view = (CP2PCamLiveForPCView*)Module1.CreateLiveView();
         *(int*)((byte*)view + 84) = (int)doc;
         Module1.CreateLiveViewWindow(view, null, frame);
+        Module1.LoadDevInfos();
         var panel = Module1.ConstructCtrlPanel1((CCtrlPanel1*)Module1.@new(21484));
         Module1.CreateDialogWindow((CDialog*)panel, 100, frame);
         Module1.SetWindowPos(*(int*)((byte*)panel + 32), 0, 720, 0, 304, 768, 0x44);

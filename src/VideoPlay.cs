@@ -37,7 +37,14 @@ internal unsafe partial class Module1
 
     /// <summary>Releasing the mouse on the slider tells the parent its position.</summary>
     internal static AFX_MSGMAP* GetNiceSliderThisMessageMap() => niceSliderMap != null ? niceSliderMap : niceSliderMap = Mfc.Map(null,
-        new Entry(514, AfxSig.v_u, (delegate*<CNiceSliderCtrl*, int, void>)&NotifySliderScroll));
+        new Entry(514, AfxSig.v_u_pt, (delegate*<CNiceSliderCtrl*, uint, CPoint, void>)&OnNiceSliderLButtonUp));
+
+    /// <summary>WM_LBUTTONUP: the scroll notice with TB_THUMBPOSITION, then the default handling.</summary>
+    internal static void OnNiceSliderLButtonUp(CNiceSliderCtrl* b, uint nFlags, CPoint point)
+    {
+        NotifySliderScroll(b, 4);
+        CallDefaultWndProc((CWnd*)b);
+    }
 
     /// <summary>Frees the video at +196 with its window object and zeroes the positions; the
     /// playback object at +200 is kept.</summary>

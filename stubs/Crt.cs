@@ -120,7 +120,7 @@ internal unsafe partial class Module1
     /// <summary>std::string copy (28 bytes: +4 arena text, +20 length).</summary>
     internal static unsafe void dka(std.ValueHolder* target, std.ValueHolder* source)
     {
-        string s = Arena.Read(*(char**)((byte*)source + 4));
+        string s = Arena.Read((char*)*(int*)((byte*)source + 4));
         *(int*)((byte*)target + 4) = (int)Arena.Text(s);
         *(int*)((byte*)target + 20) = s.Length;
     }

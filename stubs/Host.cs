@@ -70,7 +70,7 @@ internal static unsafe class Host
     {
         var w = Win32.Get(hwnd);
         if (w == null) return 0;
-        if (msg != 13 && msg != 14) Print($"{MsgName(msg)} -> {Name(hwnd)} {wParam} {lParam}");
+        if (msg != 13 && msg != 14 && msg != 240) Print($"{MsgName(msg)} -> {Name(hwnd)} {wParam} {lParam}");
         Current.Add((hwnd, msg, wParam, lParam));
         try
         {
@@ -79,17 +79,39 @@ internal static unsafe class Host
         finally { Current.RemoveAt(Current.Count - 1); }
     }
 
-    /// <summary>Queued keyboard messages go through PreTranslateMessage up the parent chain first.</summary>
+    /// <summary>Queued keyboard messages go through PreTranslateMessage up the parent chain first;
+    /// once the queue is empty, each invalidated window is painted.</summary>
     internal static void Pump()
     {
-        while (Win32.Queue.Count > 0)
+        while (true)
         {
+            if (Win32.Queue.Count == 0)
+            {
+                var u = Win32.Windows.Values.FirstOrDefault(x => x.Update != 0);
+                if (u == null) return;
+                Paint(u);
+                continue;
+            }
             var m = Win32.Queue[0];
             Win32.Queue.RemoveAt(0);
             if (Win32.Get(m.hwnd) == null) continue;
             if (m.msg >= 256 && m.msg <= 264 && Mfc.PreTranslate(m.hwnd, m.msg, m.w, m.l)) continue;
             Send(m.hwnd, m.msg, m.w, m.l);
         }
+    }
+
+    /// <summary>WM_ERASEBKGND with a DC when the erase was asked, then WM_PAINT.</summary>
+    internal static void Paint(Wnd w)
+    {
+        bool erase = w.Update == 2;
+        w.Update = 0;
+        if (erase)
+        {
+            int dc = Win32.GdiNew("dc");
+            Send(w.Handle, 20, (uint)dc, 0);
+            Win32.Gdi.Remove(dc);
+        }
+        if (Win32.Get(w.Handle) != null) Send(w.Handle, 15, 0, 0);
     }
 
     /// <summary>Moves the clock, firing each due timer as WM_TIMER in time order.</summary>
@@ -114,6 +136,7 @@ internal static unsafe class Host
     internal static void Run(TextReader input)
     {
         string line;
+        Pump();
         while (Win32.Get(MainFrame) != null && (line = input.ReadLine()) != null)
         {
             var a = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -153,7 +176,7 @@ internal static unsafe class Host
     {
         string state = w.Kind switch
         {
-            "button" or "checkbox" => $" check {w.Check}",
+            "button" or "checkbox" => $" check {(w.Object != 0 ? Send(w.Handle, 240, 0, 0) : w.Check)}",
             "combo" or "list" or "tab" => $" items {w.Items.Count} sel {w.Sel}",
             "slider" => $" pos {w.Pos}",
             "edit" => w.Limit != 0 ? $" limit {w.Limit}" : "",
@@ -165,11 +188,17 @@ internal static unsafe class Host
         foreach (var c in Win32.Children(w.Handle)) Tree(c, depth + 1);
     }
 
-    /// <summary>A tab click selects the next tab and notifies the parent; anything else gets the mouse
-    /// press and release at x,y (client coordinates).</summary>
+    /// <summary>A tab or combo box click selects the next item (a combo box's if it has one) and
+    /// notifies the parent; anything else gets the mouse press and release at x,y (client coordinates).</summary>
     internal static void Click(int hwnd, int x, int y)
     {
         var w = Win32.Get(hwnd);
+        if (w.Kind == "combo")
+        {
+            if (w.Items.Count > 0) w.Sel = (w.Sel + 1) % w.Items.Count;
+            Send(w.Parent, 273, (1u << 16) | (uint)(w.Id & 0xFFFF), hwnd);
+            return;
+        }
         if (w.Kind == "tab")
         {
             if (w.Items.Count == 0) return;

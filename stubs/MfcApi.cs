@@ -56,7 +56,7 @@ internal unsafe partial class Module1
 
     /// <summary>CWnd::SetWindowText</summary>
     internal static unsafe void dqv(CWnd* wnd, char* text) => SendMessageW(wnd->m_hWnd, 12, 0, text);
-    internal static unsafe void dqv(int hwnd, int text) => SendMessageW(hwnd, 12, 0, text);
+    internal static unsafe void dqv(int wnd, int text) => SendMessageW(*(int*)(wnd + 32), 12, 0, text);
 
     /// <summary>CWnd::ModifyStyle: a nonzero flags value also sends SWP_NOSIZE|NOMOVE|NOZORDER|NOACTIVATE.</summary>
     internal static unsafe int dzm(CWnd* wnd, uint remove, uint add, uint flags)
@@ -176,6 +176,7 @@ internal unsafe partial class Module1
 
     internal static unsafe void DDV_MaxChars(CDataExchange* dx, FixedBlock* value, int max)
     {
+        if (dx->m_bSaveAndValidate == 0 && Control(dx, dx->m_idLastControl) is Wnd c) SendMessageW(c.Handle, 197, (uint)max, 0);
         if (dx->m_bSaveAndValidate == 0 || Arena.Read(GetStringData((Base64Encoder*)value)).Length <= max) return;
         WindowMessageBox($"Enter no more than {max} characters.");
         throw new CUserException();

@@ -22,8 +22,9 @@ internal static unsafe class P2P
     internal static Device Get(int handle) => Devices.TryGetValue(handle, out var d) ? d : null;
 
     /// <summary>`device status CODE` to every device with a status callback; `device frame TYPE
-    /// TIMESTAMP BYTES` to every frame and IO callback, with its frame info (type at +0, timestamp
-    /// at +12) and a zero-filled payload.</summary>
+    /// TIMESTAMP BYTES` to the frame callback of each connected device with its video started and
+    /// the IO callback of each connected one, with its frame info (type at +0, timestamp at +12)
+    /// and a zero-filled payload.</summary>
     internal static void Deliver(string[] a)
     {
         foreach (var d in Devices.Values.ToList())
@@ -35,8 +36,8 @@ internal static unsafe class P2P
             *(ushort*)info = ushort.Parse(a[2]);
             *(int*)(info + 12) = int.Parse(a[3]);
             var data = (sbyte*)Arena.Alloc((uint)size);
-            if (d.Frame != null) d.Frame(data, size, info, 24, d.Tag, d.Param);
-            if (d.Io != null) d.Io(*(ushort*)info, data, size, (void*)d.Handle, d.Tag, d.Param);
+            if (d.Frame != null && d.Connected && d.Video) d.Frame(data, size, info, 24, d.Tag, d.Param);
+            if (d.Io != null && d.Connected) d.Io(*(ushort*)info, data, size, (void*)d.Handle, d.Tag, d.Param);
             Arena.Free(data);
             Arena.Free(info);
         }

@@ -7,6 +7,7 @@ internal unsafe partial class Module1
     [DllImport("libsqlite3.so.0")]
     internal static extern unsafe void* sqlite3_column_text16(void* statement, int column);
     [DllImport("libsqlite3.so.0")] internal static extern int sqlite3_column_count(void* statement);
+    [DllImport("libsqlite3.so.0")] internal static extern int sqlite3_column_int(void* statement, int column);
     [DllImport("libsqlite3.so.0")] internal static extern void* sqlite3_column_name16(void* statement, int column);
     [DllImport("libsqlite3.so.0")] internal static extern int sqlite3_open(string file, void** db);
     [DllImport("libsqlite3.so.0", CharSet = CharSet.Unicode)] internal static extern int sqlite3_prepare16_v2(void* db, string sql, int bytes, void** statement, void* tail);

@@ -17,6 +17,8 @@ internal sealed class Wnd
     internal string Text = "";
     internal bool Visible, Enabled = true;
     internal int Check, Sel = -1, Pos, Limit, RangeMax = 100;
+    /// <summary>0 painted, 1 invalidated, 2 invalidated with its background to erase.</summary>
+    internal int Update;
     internal readonly List<string> Items = new List<string>();
     internal readonly Dictionary<int, int> Longs = new Dictionary<int, int>();
 }
@@ -105,8 +107,10 @@ internal unsafe partial class Module1
     // ---- windows ----
     internal static unsafe int InvalidateRect(int hwnd, tagRECT* rect, int erase)
     {
-        if (Win32.Get(hwnd) == null) return 0;
+        var w = Win32.Get(hwnd);
+        if (w == null) return 0;
         Host.Print($"InvalidateRect {Host.Name(hwnd)} erase {erase}");
+        w.Update = Math.Max(w.Update, erase != 0 ? 2 : 1);
         return 1;
     }
 
@@ -115,8 +119,10 @@ internal unsafe partial class Module1
     /// <summary>Paints at once: WM_ERASEBKGND then WM_PAINT through the window's own handling.</summary>
     internal static int UpdateWindow(int hwnd)
     {
-        if (Win32.Get(hwnd) == null) return 0;
-        Host.Send(hwnd, 15, 0, 0);
+        var w = Win32.Get(hwnd);
+        if (w == null) return 0;
+        w.Update = 2;
+        Host.Paint(w);
         return 1;
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for CWnd::CreateEx: the class's PreCreateWindow may change the CREATESTRUCT, then the
 // window is made, attached to its object and sent what Windows sends a new window
-// (WM_GETMINMAXINFO for a top-level one).
+// (WM_GETMINMAXINFO for a top-level one, then WM_CREATE: -1 destroys it and the create fails).
 internal unsafe partial class Module1
 {
     internal static int CreateWindowObject(void* obj, int parent, int id, uint style, int x, int y, int cx, int cy)
@@ -18,6 +18,11 @@ internal unsafe partial class Module1
                 void* mmi = Arena.Alloc(40);
                 Host.Send(h, 36, 0, (int)mmi);
                 Arena.Free(mmi);
+            }
+            if (Host.Send(h, 1, 0, (int)cs) == -1)
+            {
+                DestroyWindow(h);
+                h = 0;
             }
         }
         Arena.Free(cs);

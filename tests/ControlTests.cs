@@ -34,7 +34,8 @@ public unsafe class ControlTests
 
     static CDockPageBar* PageBar(out int h)
     {
-        var bar = Make(M.GetMyDockPageBarClass(), Win(0, 59419), out h);
+        var bar = Mfc.SetClass(M.@new(400), M.GetMyDockPageBarClass());
+        h = M.CreateWindowObject(bar, Win(0, 59419), 0, 0x10000000, 0, 0, 80, 24);
         int* node = (int*)M.@new(12), item = (int*)M.@new(8);
         M.AssignText((ATL.FixedBlock*)(item + 1), "A");
         node[2] = (int)item;
@@ -102,7 +103,7 @@ public unsafe class ControlTests
     {
         var bar = PageBar(out int h);
         int child = Win(h, 7);
-        Assert.Equal((0, 1, 32), (Host.Send(h, 1, 0, 0), I(bar, 236), Set(bar, 152, 32)));
+        Assert.Equal((1, 32), (I(bar, 236), Set(bar, 152, 32)));
         M.SetWindowPos(h, 0, 0, 0, 300, 120, 6);
         M.SelectPageIndex(bar, 0);
         Assert.Equal((120, "A"), (Win32.Get(child).Rect.bottom, Win32.Get(h).Text));
@@ -122,9 +123,11 @@ public unsafe class ControlTests
     public void DockRules()
     {
         var mini = Make(M.ecd(), 0, out int frame);
+        var dock = Make(M.GetStaticExClass(), frame, out int dockBar);
         Assert.Equal(new[] { "0111 0 96 10", "0111 0 96 10", "0011 0 96 01", "0011 0 96 01", "1000 12 96 00" }, new[] { 59419, 59422, 59420, 59421, 0 }.Select(id =>
         {
             var bar = (CSizingControlBar*)Make(M.GetSizingBarClass(), Win(frame, id), out int h);
+            Set(bar, 144, (int)dock);
             var pos = (int*)M.@new(28);
             pos[6] = 64;
             Host.Send(h, 70, (uint)Set(mini, 228, 0), (int)pos);
@@ -132,6 +135,7 @@ public unsafe class ControlTests
             return $"{M.IsFloatingStyle(bar)}{M.IsHorizontalDockStyle(bar)}{M.IsCloseLikeCommand((CDockPageBar*)bar)}{I(bar, 228)} {I(mini, 228)} {pos[6]} "
                 + $"{Set(bar, 156, 10) - 10 + M.IsDockedVertically(bar)}{Set(bar, 156, 0) + M.IsDockedVertically(bar)}";
         }));
+        Assert.Equal("T", Win32.Get(dockBar).Text);
 
         var bw = (int*)M.@new(16);
         Assert.Equal("4120 0420 0123 0122 0000", string.Join(" ", new uint[] { 16640, 5120, 10240, 33280, 256 }.Select(style =>

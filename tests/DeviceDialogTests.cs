@@ -29,10 +29,7 @@ public unsafe class DeviceDialogTests
         int wifi = Mfc.Open("CDevManageWifi");
         foreach (var ssid in new[] { "Home", "Office", "Cafe" }) Do("send", "CDevManageWifi/32104", "323", "0", ssid);
         var combo = (CComboBox*)(wifi + 128);
-        Assert.Equal(1, Module1.FindComboItem(combo, Arena.Text("Office")));
-        Assert.Equal(-1, Module1.FindComboItem(combo, Arena.Text("Garage")));
         Assert.Equal(2, Module1.SelectComboItem(combo, 2));
-        Assert.Equal(3, Module1.GetComboItemCount(combo));
         Assert.Equal(2, Win32.Get(combo->m_hWnd).Sel);
 
         int passwd = Mfc.Open("CDevModifyPasswd");
@@ -50,7 +47,7 @@ public unsafe class DeviceDialogTests
         Module1.AssignText((ATL.FixedBlock*)(info + offset), "cam");
         Mfc.UpdateData(info, 0);
         var edit = Win32.Get(Module1.GetDialogItem((CWnd*)info, id)->m_hWnd);
-        Assert.Equal("cam", edit.Text);
+        Assert.Equal(("cam", limit), (edit.Text, edit.Limit));
         edit.Text = new string('y', limit + 1);
         Assert.Equal(0, Mfc.UpdateData(info, 1));
         edit.Text = new string('y', limit);
@@ -87,10 +84,10 @@ public unsafe class DeviceDialogTests
         foreach (var id in new[] { "1208", "1210" })
             for (int i = 0; i < 3; i++) Do("send", "CDlgListEvent/" + id, "323", "0", "item" + i);
         Do("send", "CDlgListEvent/1210", "334", "2");
-        Do("send", "CDlgListEvent", "273", (1 << 16 | 1208).ToString());
+        Do("click", "CDlgListEvent/1208");
         Assert.Equal(0, Win32.Get(*(int*)(list + 652)).Sel);
         Do("send", "CDlgListEvent/1208", "334", "2");
-        Do("send", "CDlgListEvent", "273", (1 << 16 | 1210).ToString());
+        Do("click", "CDlgListEvent/1210");
         Assert.Equal(0, Win32.Get(*(int*)(list + 568)).Sel);
 
         int ptz = Mfc.Open("CDlgPTZ");

@@ -58,7 +58,8 @@ public unsafe class LiveViewTests
     {
         Program.Start();
         int n = Host.Lines.Count;
-        Module1.UpdateWindow(View());
+        Host.Pump();
+        Assert.Equal(new[] { "WM_ERASEBKGND", "WM_PAINT" }, Host.Lines.Skip(n).Where(l => l.Contains(" -> CP2PCamLiveForPCView ")).Select(l => l.Split(' ')[0]));
         var fills = Host.Lines.Skip(n).Where(l => l.StartsWith("FillRgn ")).ToList();
         Assert.Equal(4, fills.Count);
         Assert.StartsWith("FillRgn 0,0,360,44 0,44,2,244 358,44,360,244 0,244,360,288 ", fills[0]);
@@ -68,8 +69,10 @@ public unsafe class LiveViewTests
         p.x = 720;
         Assert.Equal(-1, Module1.HitTestVideoWnd((CVideoWndMgr*)Manager(), p));
         Assert.Equal(1, *(int*)((byte*)Module1.g_P2PCamLiveForPCView + 2384));
+        n = Host.Lines.Count;
         Host.Tick(1000);
         Assert.Equal(0, *(int*)((byte*)Module1.g_P2PCamLiveForPCView + 2384));
+        Assert.Contains("WM_PAINT -> CP2PCamLiveForPCView 0 0", Host.Lines.Skip(n));
         Assert.DoesNotContain(Win32.Timers, t => t.hwnd == View());
     }
 

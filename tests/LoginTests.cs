@@ -74,6 +74,7 @@ public unsafe class LoginTests
         h = Open(Module1.GetSysLoginClass());
         Do("send CDlgSysLogin/1000 12 0 open");
         Do("key CDlgSysLogin/1000 13");
+        Do("send CDlgSysLogin 273 1");
         Assert.NotNull(Win32.Get(h));
         Do("send CDlgSysLogin/1000 12 0 open sesame");
         Do("key CDlgSysLogin/1000 13");

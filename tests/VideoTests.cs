@@ -24,7 +24,7 @@ public unsafe class VideoTests
         var dlg = Open("CDlgEventPlay");
         int dev = At(dlg, 404), at = 0;
         var video = (byte*)At(dlg, 400);
-        var lines = Run("device status 2", "device frame 78 1000 4096", "device frame 78 1500 4096", "device status -13");
+        var lines = Run("device frame 78 500 4096", "device status 2", "device frame 78 1000 4096", "device frame 78 1500 4096", "device status -13", "device frame 78 2000 4096");
         foreach (var e in new[] { $"apiStartVideo {dev}", $"apiStartAudio {dev}", "PostMessage CDlgEventPlay 1034 0 0",
             $"InvalidateRect {Host.Name(At((byte*)At(video, 8), 32))} erase 0", $"apiStopVideo {dev}", $"apiStopAudio {dev}", $"apiDisconnect2 {dev}" })
             Assert.True((at = System.Array.IndexOf(lines, e, at) + 1) > 0, e);
@@ -51,6 +51,7 @@ public unsafe class VideoTests
     {
         var dlg = Open("CDlgEventPlay");
         *(int*)(dlg + 952) = 1000;
+        Run("device status 2");
         Assert.Equal(new[] { 0, 1000, 1500, 0, 100 }, new[] { 5000, 6000, 6500, 6600, 6700 }.Select(t => { Run($"device frame 75 {t} 8"); return At(dlg, 956); }));
         foreach (int t in new[] { 75, 76, 77, 78, 79, 80 })
             Assert.Equal(t >= 76 && t <= 79, Run($"device frame {t} 6800 8").Contains("PostMessage CDlgEventPlay 1034 0 0"));
@@ -73,7 +74,7 @@ public unsafe class VideoTests
         Assert.Equal((false, true, true, 37), (C(1112).Enabled, C(1114).Enabled, C(1117).Enabled, C(1113).Pos));
         Assert.Contains($"apiStopPlayback {play}", Run("click CDlgVideoPlay/1114"));
         Assert.Equal((true, false), (C(1112).Enabled, C(1114).Enabled));
-        Assert.Contains($"PostMessage CDlgVideoPlay WM_HSCROLL {37 << 16} {C(1113).Handle}", Run("click CDlgVideoPlay/1113"));
+        Assert.Contains($"PostMessage CDlgVideoPlay WM_HSCROLL {37 << 16 | 4} {C(1113).Handle}", Run("click CDlgVideoPlay/1113"));
         Module1.ShowVideoPlayControl((CDlgVideoPlay*)dlg, 1117, 0);
         Assert.False(C(1117).Visible);
         Host.Send(h, 16, 0, 0);

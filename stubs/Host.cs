@@ -176,7 +176,7 @@ internal static unsafe class Host
     {
         string state = w.Kind switch
         {
-            "button" or "checkbox" => $" check {(w.Object != 0 ? Send(w.Handle, 240, 0, 0) : w.Check)}",
+            "button" or "checkbox" => $" check {Send(w.Handle, 240, 0, 0)}",
             "combo" or "list" or "tab" => $" items {w.Items.Count} sel {w.Sel}",
             "slider" => $" pos {w.Pos}",
             "edit" => w.Limit != 0 ? $" limit {w.Limit}" : "",

@@ -176,8 +176,12 @@ internal unsafe partial class Module1
 
     internal static unsafe void DDV_MaxChars(CDataExchange* dx, FixedBlock* value, int max)
     {
-        if (dx->m_bSaveAndValidate == 0 && Control(dx, dx->m_idLastControl) is Wnd c) SendMessageW(c.Handle, 197, (uint)max, 0);
-        if (dx->m_bSaveAndValidate == 0 || Arena.Read(GetStringData((Base64Encoder*)value)).Length <= max) return;
+        if (dx->m_bSaveAndValidate == 0)
+        {
+            if (Control(dx, dx->m_idLastControl) is Wnd c) SendMessageW(c.Handle, 197, (uint)max, 0);
+            return;
+        }
+        if (Arena.Read(GetStringData((Base64Encoder*)value)).Length <= max) return;
         WindowMessageBox($"Enter no more than {max} characters.");
         throw new CUserException();
     }

@@ -395,7 +395,7 @@ internal unsafe partial class Module1 {
         }
         // The face keeps its own copy of the bitmap. If pbmpBkgd is null, there is no source
         // handle for CopyImage.
-        hCopiedBitmap = (HBITMAP__*)CopyImage(hSourceBitmap, 0, 0, 0, 4);
+        hCopiedBitmap = (HBITMAP__*)CopyImage(hSourceBitmap, 0, 0, 0, 0);
         // The old handle is released before the copy is attached, so the same CBitmap object is
         // reused.
         dld((CGdiObject*)pbmpOldBkgd);

@@ -979,7 +979,7 @@ internal partial class Module1
 
 	internal unsafe static int GetComboItemCount(CComboBox* comboBox)
 	{
-		return SendMessageW(*(int*)((byte*)comboBox + 32), 327u, 0u, 0);
+		return SendMessageW(*(int*)((byte*)comboBox + 32), 326u, 0u, 0);
 	}
 
 	internal unsafe static int SelectComboItem(CComboBox* comboBox, int nSelect)
@@ -989,7 +989,7 @@ internal partial class Module1
 
 	internal unsafe static int FindComboItem(CComboBox* comboBox, char* lpszString)
 	{
-		return SendMessageW(*(int*)((byte*)comboBox + 32), 323u, 0u, lpszString);
+		return SendMessageW(*(int*)((byte*)comboBox + 32), 332u, 0u, lpszString);
 	}
 
 	internal unsafe static CRuntimeClass* GetDevModifyPasswdRuntimeClass()

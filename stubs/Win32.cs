@@ -468,11 +468,13 @@ internal unsafe partial class Module1
     internal static unsafe int GetDeviceCaps(HDC__* hdc, int index) => GetDeviceCaps((int)hdc, index);
     internal static int RealizePalette(int hdc) => Win32.GdiGet(hdc) != null ? 0 : -1;
 
-    /// <summary>IMAGE_BITMAP (0) copies into a new bitmap handle of the same size.</summary>
+    /// <summary>IMAGE_BITMAP (0) copies into a new bitmap handle of the same size; with
+    /// LR_COPYRETURNORG (4) a bitmap that already has that size is returned itself.</summary>
     internal static unsafe void* CopyImage(void* handle, int type, int cx, int cy, uint flags)
     {
         var o = Win32.GdiGet((int)handle);
         if (o == null || type != 0) return null;
+        if ((flags & 4) != 0 && (cx == 0 || cx == o.Width) && (cy == 0 || cy == o.Height)) return handle;
         return (void*)Win32.GdiNew("bitmap", n => { n.Width = cx != 0 ? cx : o.Width; n.Height = cy != 0 ? cy : o.Height; n.Bits = o.Bits; });
     }
 

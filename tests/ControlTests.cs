@@ -65,6 +65,8 @@ public unsafe class ControlTests
         var bmp = (CBitmap*)M.@new(8);
         face->m_pbmpBkgd = (CBitmap*)M.@new(8);
         bmp->m_hObject = (int)M.CreateBitmap(32, 16, 1, 32, null);
+        Assert.Equal(1, M.UpdateBackgroundBitmap(face, M.WndFromHandle(s), bmp));
+        Assert.NotEqual(bmp->m_hObject, face->m_pbmpBkgd->m_hObject);
         Assert.Equal((1, 0, 32), (M.UpdateBackgroundBitmap(face, M.WndFromHandle(s), bmp), M.UpdateBackgroundBitmap(face, M.WndFromHandle(s), null), Win32.Get(s).Rect.right));
         var pal = (CPalette*)M.@new(8);
         int dc = Win32.GdiNew("dc", o => o.PaletteDevice = true), h0 = pal->m_hObject = Win32.GdiNew("palette");

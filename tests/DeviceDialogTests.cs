@@ -31,6 +31,7 @@ public unsafe class DeviceDialogTests
         var combo = (CComboBox*)(wifi + 128);
         Assert.Equal(2, Module1.SelectComboItem(combo, 2));
         Assert.Equal(2, Win32.Get(combo->m_hWnd).Sel);
+        Assert.Equal((3, 1, 3), (Module1.GetComboItemCount(combo), Module1.FindComboItem(combo, Arena.Text("Office")), Win32.Get(combo->m_hWnd).Items.Count));
 
         int passwd = Mfc.Open("CDevModifyPasswd");
         Assert.Contains("128 -> CDevModifyPasswd 1 0", Host.Lines);

@@ -8,7 +8,7 @@ internal unsafe partial class Module1
 
     private static AFX_MSGMAP* buttonSTMap;
 
-    internal static AFX_MSGMAP* dfg() => buttonSTMap != null ? buttonSTMap : buttonSTMap = Mfc.Map(null,
+    internal static AFX_MSGMAP* GetButtonSTThisMessageMap() => buttonSTMap != null ? buttonSTMap : buttonSTMap = Mfc.Map(null,
         new Entry(Mfc.WM_REFLECT_BASE + 273, 0, 0, 0, AfxSig.b_v, (delegate*<CButtonST*, int>)&OnButtonClicked),
         new Entry(Mfc.WM_REFLECT_BASE + 0x135, AfxSig.hbr_D_u, (delegate*<CButtonST*, CDC*, uint, HBRUSH__*>)&GetBackgroundBrush),
         new Entry(135, AfxSig.b_v, (delegate*<CButtonST*, uint>)&GetButtonStyleFlags),
@@ -34,7 +34,7 @@ internal unsafe partial class Module1
     /// <summary>SetBitmaps from handles: the in, out and disabled images each keep handle, width,
     /// height and transparent mask at +160, 16 bytes apart (a null handle leaves its image empty).
     /// Returns 0, or 1 without an in image or when a mask can't be made.</summary>
-    internal static uint dgh(CButtonST* button, HBITMAP__* bitmapIn, uint transIn, HBITMAP__* bitmapOut, uint transOut, HBITMAP__* bitmapDis, uint transDis)
+    internal static uint SetBitmaps(CButtonST* button, HBITMAP__* bitmapIn, uint transIn, HBITMAP__* bitmapOut, uint transOut, HBITMAP__* bitmapDis, uint transDis)
     {
         int* images = (int*)((byte*)button + 160), bm = stackalloc int[6];
         int* handles = stackalloc int[] { (int)bitmapIn, (int)bitmapOut, (int)bitmapDis };
@@ -62,7 +62,7 @@ internal unsafe partial class Module1
 
     /// <summary>OnDrawBorder: released, a raised frame (light outer ring, shadow inner ring);
     /// pressed, a sunken one.</summary>
-    internal static uint dgk(CButtonST* button, CDC* dc, tagRECT* rect)
+    internal static uint OnDrawBorder(CButtonST* button, CDC* dc, tagRECT* rect)
     {
         tagRECT inner = new tagRECT { left = rect->left + 1, top = rect->top + 1, right = rect->right - 1, bottom = rect->bottom - 1 };
         bool pressed = button->m_bPressed != 0;

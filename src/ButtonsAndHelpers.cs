@@ -41,7 +41,7 @@ internal unsafe partial class Module1 {
     }
 
     internal unsafe static AFX_MSGMAP* GetMessageMap(CButtonST* button) {
-        return dfg();
+        return GetButtonSTThisMessageMap();
     }
     
     internal unsafe static void InitButtonStyle(CButtonST* button) {
@@ -118,8 +118,8 @@ internal unsafe partial class Module1 {
 
     internal unsafe static int HandleMenuChar(CButtonST* button, uint nChar, uint nFlags, CMenu* pMenu) {
         int result;
-        if (dco(pMenu) != 0) {
-            result = ddl(nChar, nFlags, pMenu);
+        if (IsBCMenu(pMenu) != 0) {
+            result = FindKeyboardShortcut(nChar, nFlags, pMenu);
         }
         else {
             result = CallDefaultWndProc((CWnd*)button);
@@ -239,7 +239,7 @@ internal unsafe partial class Module1 {
 
     internal unsafe static uint LoadBitmapsFromIds(CButtonST* button, int nBitmapIn, uint crTransColorIn, int nBitmapOut, uint crTransColorOut, int nBitmapDis, uint crTransColorDis) {
         // The resource module is found from nBitmapIn alone, and all three bitmaps are loaded from
-        // it. An ID of 0 for the out or disabled image passes a null handle to dgh.
+        // it. An ID of 0 for the out or disabled image passes a null handle to SetBitmaps.
         HINSTANCE__* hInstResource = AfxFindResourceHandle((ushort)nBitmapIn, 2);
         HBITMAP__* hBmpIn = (HBITMAP__*)LoadImageW(hInstResource, (ushort)nBitmapIn, 0u, 0, 0, 0u);
         HBITMAP__* hBmpOut = (HBITMAP__*)0;
@@ -250,7 +250,7 @@ internal unsafe partial class Module1 {
         if (nBitmapDis != 0) {
             hBmpDis = (HBITMAP__*)LoadImageW(hInstResource, (ushort)nBitmapDis, 0u, 0, 0, 0u);
         }
-        return dgh(button, hBmpIn, crTransColorIn, hBmpOut, crTransColorOut, hBmpDis, crTransColorDis);
+        return SetBitmaps(button, hBmpIn, crTransColorIn, hBmpOut, crTransColorOut, hBmpDis, crTransColorDis);
     }
 
     internal unsafe static uint DrawPressedBorder(CButtonST* button, CDC* pDC, tagRECT* pRect) {
@@ -270,16 +270,16 @@ internal unsafe partial class Module1 {
     }
 
     internal unsafe static uint DrawXpFlatFrame(CWinXPButtonST* button, CDC* pDC, tagRECT* pRect) {
-        // The frame is delegated to dgk only when the button is neither hovered nor pressed.
-        // Otherwise nothing is drawn here.
+        // The frame is delegated to OnDrawBorder only when the button is neither hovered nor
+        // pressed. Otherwise nothing is drawn here.
         if ((button->m_bMouseOnButton == 0) && (button->m_bPressed == 0)) {
-            return dgk((CButtonST*)button, pDC, pRect);
+            return OnDrawBorder((CButtonST*)button, pDC, pRect);
         }
         return 0;
     }
 
     internal unsafe static char* GetFieldText16(CppSQLite3Query* query, char* szField) {
-        int fieldIndex = dhf(query, szField);
+        int fieldIndex = GetFieldIndex(query, szField);
         // SQLite owns the returned text. It stays valid only until the query steps again or is
         // finalized, and it is null for a NULL column.
         return (char*)sqlite3_column_text16(query->m_pVM, fieldIndex);
@@ -402,8 +402,8 @@ internal unsafe partial class Module1 {
         AttachGdiObject((CGdiObject*)pbmpOldBkgd, (void*)hCopiedBitmap);
         // The && chain stops at the first failing check. On failure, the valid and dirty flags
         // keep their earlier values and 0 is returned.
-        if ((dja(face, pWnd, face->m_pbmpBkgd) != 0) && (djb(face, pWnd, face->m_pbmpBkgd) != 0)
-            && (djc(face, face->m_pbmpBkgd) != 0)) {
+        if ((FitWindowToBitmap(face, pWnd, face->m_pbmpBkgd) != 0) && (CreateFaceMemoryDc(face, pWnd, face->m_pbmpBkgd) != 0)
+            && (SelectFaceBitmap(face, face->m_pbmpBkgd) != 0)) {
             // The window is invalidated without erasing the background, and UpdateWindow repaints
             // it at once, before the flags change.
             InvalidateRect(pWnd->m_hWnd, null, 0);

@@ -7,7 +7,7 @@ internal sealed class CppSQLite3Exception : Exception { internal CppSQLite3Excep
 internal unsafe partial class Module1
 {
     /// <summary>The index of the column named field (exact match); an unknown name throws.</summary>
-    internal static unsafe int dhf(CppSQLite3Query* query, char* field)
+    internal static unsafe int GetFieldIndex(CppSQLite3Query* query, char* field)
     {
         string name = Arena.Read(field);
         for (int i = 0, n = sqlite3_column_count(query->m_pVM); i < n; i++)

@@ -29,14 +29,14 @@ internal unsafe partial class Module1
     }
 
     /// <summary>The window takes the background's size; 0 without a bitmap or a window.</summary>
-    internal static int dja(CGuiFace* face, CWnd* wnd, CBitmap* bitmap)
+    internal static int FitWindowToBitmap(CGuiFace* face, CWnd* wnd, CBitmap* bitmap)
     {
         int* bm = stackalloc int[6];
         return GetObjectW((void*)bitmap->m_hObject, 24, bm) == 0 ? 0 : SetWindowPos(wnd->m_hWnd, 0, 0, 0, bm[1], bm[2], 6);
     }
 
     /// <summary>The face's memory DC (+16), made once: the source of its blits.</summary>
-    internal static int djb(CGuiFace* face, CWnd* wnd, CBitmap* bitmap)
+    internal static int CreateFaceMemoryDc(CGuiFace* face, CWnd* wnd, CBitmap* bitmap)
     {
         int* dc = (int*)((byte*)face + 16);
         if (*dc == 0) *dc = (int)CreateCompatibleDC(null);
@@ -44,7 +44,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>The background is selected into the memory DC.</summary>
-    internal static int djc(CGuiFace* face, CBitmap* bitmap)
+    internal static int SelectFaceBitmap(CGuiFace* face, CBitmap* bitmap)
     {
         SelectObject((HDC__*)*(int*)((byte*)face + 16), (void*)bitmap->m_hObject);
         return 1;

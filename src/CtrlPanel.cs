@@ -188,7 +188,7 @@ internal unsafe partial class Module1
                 var info = (CDevInfo*)@new(1780);
                 SetDevInfoFields(info, GetFieldText16(&query, name), GetFieldText16(&query, f1), GetFieldText16(&query, f2),
                     GetFieldText16(&query, f3), GetFieldText16(&query, f4), GetFieldText16(&query, f5), GetFieldText16(&query, f6));
-                *(int*)((byte*)info + 1776) = sqlite3_column_int(statement, dhf(&query, kind));
+                *(int*)((byte*)info + 1776) = sqlite3_column_int(statement, GetFieldIndex(&query, kind));
                 AppendPointer(devInfos, info);
             }
         sqlite3_finalize(statement);

@@ -85,17 +85,17 @@ internal partial class Module1
     }
     internal static unsafe uint VideoWndMgrThreadProc(void* lpPara)
     {
-        cvt((CVideoWndMgr*)lpPara);
+        RunVideoWndMgrThread((CVideoWndMgr*)lpPara);
         return 0;
     }
     internal static unsafe void OnVideoIoCallback(int nIOType, sbyte* pIOData, int nIODataSize, void* pObj, uint nTag, void* param)
     {
-        // Callbacks are dropped while the field at +144 is nonzero. The tag is passed to cvp
-        // before cvw handles the data.
+        // Callbacks are dropped while the field at +144 is nonzero. The tag is passed to
+        // SetVideoIoTag before HandleVideoIo handles the data.
         if (*(int*)((nint)param + 144) == 0)
         {
-            cvp((CVideoWndMgr*)param, (int)nTag);
-            cvw((CVideoWndMgr*)param, nIOType, pIOData, nIODataSize, pObj, nTag);
+            SetVideoIoTag((CVideoWndMgr*)param, (int)nTag);
+            HandleVideoIo((CVideoWndMgr*)param, nIOType, pIOData, nIODataSize, pObj, nTag);
         }
     }
     /// <summary>
@@ -110,19 +110,19 @@ internal partial class Module1
             switch (*(int*)((nint)manager + 8) - 1)
             {
                 case 0:
-                    cwc(manager);
+                    LayoutMode1x1(manager);
                     break;
                 case 3:
-                    cwd(manager);
+                    LayoutMode4x4(manager);
                     break;
                 case 5:
-                    cwe(manager);
+                    LayoutMode6x6(manager);
                     break;
                 case 8:
-                    cwf(manager);
+                    LayoutMode9x9(manager);
                     break;
                 case 15:
-                    cwg(manager);
+                    LayoutMode16x16(manager);
                     break;
             }
         }
@@ -138,7 +138,7 @@ internal partial class Module1
 
     internal static unsafe AFX_MSGMAP* GetFloatWndMessageMap(CAHFloatWnd* wnd)
     {
-        return cxb();
+        return GetFloatWndThisMessageMap();
     }
     internal static unsafe void ComputeBorderWidths(CAHFloatWnd* wnd, uint dwStyle, CAHFloatWnd.BORDER_WIDTH* borderWidth)
     {
@@ -264,7 +264,7 @@ internal partial class Module1
             if (nHitTest == 22)
             {
                 *(int*)((nint)wnd + 116) = 0;
-                cxw(*(int*)((nint)wnd + 192));
+                RestoreAutoHideBar(*(int*)((nint)wnd + 192));
             }
         }
     }
@@ -398,7 +398,7 @@ internal partial class Module1
 
     internal static unsafe AFX_MSGMAP* GetDockPageBarMessageMap(CDockPageBar* bar)
     {
-        return cyr();
+        return GetDockPageBarThisMessageMap();
     }
     internal static unsafe void OnDockPageBarIdle(CDockPageBar* bar)
     {
@@ -416,7 +416,7 @@ internal partial class Module1
         {
             if (nHitTest == 22)
             {
-                cyy(bar);
+                AutoHideDockPageBar(bar);
             }
         }
         CallDefaultWndProc((CWnd*)bar);
@@ -474,12 +474,12 @@ internal partial class Module1
 
     internal static unsafe AFX_MSGMAP* GetMyDockPageBarMessageMap(CMyDockPageBar* bar)
     {
-        return czq();
+        return GetMyDockPageBarThisMessageMap();
     }
     internal static unsafe int OnMyDockPageBarCreate(CMyDockPageBar* bar, tagCREATESTRUCTW* lpCreateStruct)
     {
         int result = -1;
-        if (cys((CDockPageBar*)bar, lpCreateStruct) != -1)
+        if (OnDockPageBarCreate((CDockPageBar*)bar, lpCreateStruct) != -1)
         {
             // ~(-1) is 0, so this returns 0 on success and -1 when the base create fails.
             result = ~result;
@@ -488,12 +488,12 @@ internal partial class Module1
     }
     internal static unsafe CRuntimeClass* GetPageBarRuntimeClass()
     {
-        return ecw();
+        return GetDockPageBarClass();
     }
 
     internal static unsafe AFX_MSGMAP* GetSizingBarMessageMap(CSizingControlBar* bar)
     {
-        return czz();
+        return GetSizingBarThisMessageMap();
     }
     internal static unsafe int OnSizingBarCreate(CSizingControlBar* bar, tagCREATESTRUCTW* lpCreateStruct)
     {
@@ -663,13 +663,13 @@ internal partial class Module1
     }
     internal static unsafe void RegisterExitHandler()
     {
-        _atexit_m((delegate*<void>)(&dbx));
+        _atexit_m((delegate*<void>)(&DestroyMenuHandles));
     }
     internal static void InitShellType()
     {
         // The cached value is what GetShellTypeCategory, IsSpecialShellWithoutFlag and
         // DrawMenuItem read.
-        Module1.bib = IsShellType();
+        Module1.shellType = IsShellType();
     }
     internal static unsafe void FreeManagedPointerArray(ManagedPointerArray* array)
     {
@@ -689,7 +689,7 @@ internal partial class Module1
     internal static int GetShellTypeCategory()
     {
         int category;
-        if ((int)bib < 2)
+        if ((int)shellType < 2)
         {
             category = 0;
         }
@@ -700,14 +700,14 @@ internal partial class Module1
         return category;
     }
     /// <summary>
-    /// Returns 1 only on WinXP when ddw returns 0.
+    /// Returns 1 only on WinXP when IsClassicLook returns 0.
     /// </summary>
     internal static int IsSpecialShellWithoutFlag()
     {
-        if (bib == Win32Type.WinXP)
+        if (shellType == Win32Type.WinXP)
         {
             int result;
-            if (ddw() == 0)
+            if (IsClassicLook() == 0)
             {
                 result = 1;
             }
@@ -775,30 +775,31 @@ internal partial class Module1
     }
     internal static unsafe void DrawMenuItem(BCMenu* menu, tagDRAWITEMSTRUCT* drawItem)
     {
-        // Palette devices (RASTERCAPS with RC_PALETTE) always use dcr. Otherwise bim decides on
-        // WinXP when ddw returns 0, and bin decides everywhere else.
+        // Palette devices (RASTERCAPS with RC_PALETTE) always use DrawMenuItem3D. Otherwise
+        // xpDrawMode decides on WinXP when IsClassicLook returns 0, and drawMode decides everywhere
+        // else.
         if ((GetDeviceCaps(*(int*)((nint)dkz(*(int*)((nint)drawItem + 24)) + 8), 38) & 256) != 0)
         {
-            dcr(menu, drawItem);
+            DrawMenuItem3D(menu, drawItem);
         }
-        else if (bib == Win32Type.WinXP && ddw() == 0)
+        else if (shellType == Win32Type.WinXP && IsClassicLook() == 0)
         {
-            if (bim == 1)
+            if (xpDrawMode == 1)
             {
-                dct(menu, drawItem);
+                DrawMenuItemFlat(menu, drawItem);
             }
             else
             {
-                dcr(menu, drawItem);
+                DrawMenuItem3D(menu, drawItem);
             }
         }
-        else if (bin == 1)
+        else if (drawMode == 1)
         {
-            dct(menu, drawItem);
+            DrawMenuItemFlat(menu, drawItem);
         }
         else
         {
-            dcr(menu, drawItem);
+            DrawMenuItem3D(menu, drawItem);
         }
     }
     /// <summary>
@@ -872,7 +873,7 @@ internal partial class Module1
     }
     internal static unsafe int LoadMenuResource(BCMenu* menu, int nResource)
     {
-        return dcz(menu, (ushort)nResource);
+        return LoadBCMenu(menu, (ushort)nResource);
     }
     internal static unsafe void FreeObjectPointerArray(ObjectPointerArray* array)
     {

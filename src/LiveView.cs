@@ -102,19 +102,19 @@ internal unsafe partial class Module1
         *(int*)((byte*)manager + 8) = (int)mode;
         switch (mode)
         {
-            case CVideoWndMgr.ENUM_MODE.MODE_1x1: cwc(manager); break;
-            case CVideoWndMgr.ENUM_MODE.MODE_4x4: cwd(manager); break;
-            case CVideoWndMgr.ENUM_MODE.MODE_6x6: cwe(manager); break;
-            case CVideoWndMgr.ENUM_MODE.MODE_9x9: cwf(manager); break;
-            case CVideoWndMgr.ENUM_MODE.MODE_16x16: cwg(manager); break;
+            case CVideoWndMgr.ENUM_MODE.MODE_1x1: LayoutMode1x1(manager); break;
+            case CVideoWndMgr.ENUM_MODE.MODE_4x4: LayoutMode4x4(manager); break;
+            case CVideoWndMgr.ENUM_MODE.MODE_6x6: LayoutMode6x6(manager); break;
+            case CVideoWndMgr.ENUM_MODE.MODE_9x9: LayoutMode9x9(manager); break;
+            case CVideoWndMgr.ENUM_MODE.MODE_16x16: LayoutMode16x16(manager); break;
         }
     }
 
-    internal static void cwc(CVideoWndMgr* manager) => LayVideoWnds(manager, 1, 1);
-    internal static void cwd(CVideoWndMgr* manager) => LayVideoWnds(manager, 4, 2);
-    internal static void cwe(CVideoWndMgr* manager) => LayVideoWnds(manager, 6, 3);
-    internal static void cwf(CVideoWndMgr* manager) => LayVideoWnds(manager, 9, 3);
-    internal static void cwg(CVideoWndMgr* manager) => LayVideoWnds(manager, 16, 4);
+    internal static void LayoutMode1x1(CVideoWndMgr* manager) => LayVideoWnds(manager, 1, 1);
+    internal static void LayoutMode4x4(CVideoWndMgr* manager) => LayVideoWnds(manager, 4, 2);
+    internal static void LayoutMode6x6(CVideoWndMgr* manager) => LayVideoWnds(manager, 6, 3);
+    internal static void LayoutMode9x9(CVideoWndMgr* manager) => LayVideoWnds(manager, 9, 3);
+    internal static void LayoutMode16x16(CVideoWndMgr* manager) => LayVideoWnds(manager, 16, 4);
 
     /// <summary>Lays the first count windows out on a cols x cols grid of the view's client area
     /// (six windows: window 0 takes 2x2 cells, 1-2 the right column, 3-5 the bottom row), or the
@@ -191,7 +191,7 @@ internal unsafe partial class Module1
     private static readonly object videoIo = new object();
 
     /// <summary>The worker: redraws each window the IO callback hands it, until it is stopped.</summary>
-    internal static void cvt(CVideoWndMgr* manager)
+    internal static void RunVideoWndMgrThread(CVideoWndMgr* manager)
     {
         byte* m = (byte*)manager;
         lock (videoIo)
@@ -209,10 +209,10 @@ internal unsafe partial class Module1
     }
 
     /// <summary>The tag names the video window the IO is for.</summary>
-    internal static void cvp(CVideoWndMgr* manager, int tag) => *(int*)((byte*)manager + 140) = tag;
+    internal static void SetVideoIoTag(CVideoWndMgr* manager, int tag) => *(int*)((byte*)manager + 140) = tag;
 
     /// <summary>Hands the IO's window to the worker and waits until the worker has redrawn it.</summary>
-    internal static void cvw(CVideoWndMgr* manager, int ioType, sbyte* data, int size, void* obj, uint tag)
+    internal static void HandleVideoIo(CVideoWndMgr* manager, int ioType, sbyte* data, int size, void* obj, uint tag)
     {
         byte* m = (byte*)manager;
         int n = *(int*)(m + 140);

@@ -7,10 +7,10 @@ internal unsafe partial class Module1
     /// <summary>The handles of every menu and sub-menu loaded as owner-drawn.</summary>
     internal static ManagedPointerArray* menuHandles = (ManagedPointerArray*)@new(20);
 
-    internal static void dbx() => FreeManagedPointerArray(menuHandles);
+    internal static void DestroyMenuHandles() => FreeManagedPointerArray(menuHandles);
 
     /// <summary>LoadMenu: each item becomes owner-drawn, its BCMenuData kept in the array at +8.</summary>
-    internal static int dcz(BCMenu* menu, ushort resource)
+    internal static int LoadBCMenu(BCMenu* menu, ushort resource)
     {
         int h = LoadMenuW(AfxFindResourceHandle(resource, 4), resource);
         if (h == 0) return 0;
@@ -38,7 +38,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>Is this one of the loaded menus.</summary>
-    internal static int dco(CMenu* menu)
+    internal static int IsBCMenu(CMenu* menu)
     {
         int* a = (int*)menuHandles;
         for (int i = 0; i < a[2]; i++)
@@ -48,7 +48,7 @@ internal unsafe partial class Module1
 
     /// <summary>WM_MENUCHAR: the first item whose text has '&amp;' before the key runs (MNC_EXECUTE 2
     /// in the high word, its position in the low); none gives 0.</summary>
-    internal static int ddl(uint nChar, uint nFlags, CMenu* menu)
+    internal static int FindKeyboardShortcut(uint nChar, uint nFlags, CMenu* menu)
     {
         int* info = stackalloc int[12];
         for (int i = 0; i < GetMenuItemCount(menu->m_hMenu); i++)
@@ -62,7 +62,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>Nonzero with the classic look (no theme).</summary>
-    internal static int ddw() => IsThemeActive() != 0 ? 0 : 1;
+    internal static int IsClassicLook() => IsThemeActive() != 0 ? 0 : 1;
 
     internal static Win32Type IsShellType()
     {
@@ -89,7 +89,7 @@ internal unsafe partial class Module1
 
     /// <summary>The 3D style: a highlight bar when selected, an etched separator, a sunken check box,
     /// embossed text when grayed.</summary>
-    internal static void dcr(BCMenu* menu, tagDRAWITEMSTRUCT* item)
+    internal static void DrawMenuItem3D(BCMenu* menu, tagDRAWITEMSTRUCT* item)
     {
         int* d = (int*)item;
         int hdc = d[6], state = d[4];
@@ -111,7 +111,7 @@ internal unsafe partial class Module1
 
     /// <summary>The flat style: a face-coloured stripe and a lighter face; a selected item framed in
     /// the highlight colour over a lighter one; a one-pixel separator.</summary>
-    internal static void dct(BCMenu* menu, tagDRAWITEMSTRUCT* item)
+    internal static void DrawMenuItemFlat(BCMenu* menu, tagDRAWITEMSTRUCT* item)
     {
         int* d = (int*)item;
         int hdc = d[6], state = d[4];

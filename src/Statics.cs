@@ -11,7 +11,7 @@ internal unsafe partial class Module1
     internal static void* onExitBegin, onExitEnd, __onexitbegin_app_domain, __onexitend_app_domain;
     internal static uint onExitListSize, __exit_list_size_app_domain;
     internal static Progress.State uploadProgress, downloadProgress, scanProgress, backupProgress;
-    internal static Win32Type bib;
-    internal static int bim = 1, bin;
+    internal static Win32Type shellType;
+    internal static int xpDrawMode = 1, drawMode;
     internal static CP2PCamLiveForPCView* g_P2PCamLiveForPCView;
 }

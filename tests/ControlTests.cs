@@ -93,7 +93,7 @@ public unsafe class ControlTests
         def->m_bMouseOnButton = 0;
         M.DrawXpFlatFrame((CWinXPButtonST*)def, null, &r);
         def->m_bPressed = 1;
-        M.dgk(def, null, &r);
+        M.OnDrawBorder(def, null, &r);
         M.DrawPressedBorder(def, null, &r);
         def->m_bPressed = 0;
         M.DrawPressedBorder(def, null, &r);

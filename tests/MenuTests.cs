@@ -22,7 +22,7 @@ public unsafe class MenuTests
         int sub = Module1.GetSubMenuAt(menu, 0)->m_hMenu;
         Assert.Equal(new uint[] { 0x100, 0x900, 0x100 }, Menus.Table[sub].Select(i => i.Flags));
         Assert.Equal(4, *(int*)((byte*)menu + 16));
-        (Module1.WindowsVersion, Module1.ThemeActive, Module1.bim) = ((5, 1, 2), 1, 1);
+        (Module1.WindowsVersion, Module1.ThemeActive, Module1.xpDrawMode) = ((5, 1, 2), 1, 1);
         Module1.InitShellType();
         var lines = Draw(Win32.GdiNew("dc"), Menus.Table[sub][0].Data, 1);
         Assert.Equal("Draw3dRect 0,0,100,20 0xC0C0C0 0xC0C0C0", lines[2]);
@@ -51,9 +51,9 @@ public unsafe class MenuTests
     [InlineData(6, 0, 2, 1, 1, true, "WinXP", false)]
     public void ShellTypeAndDeviceChooseTheStyle(int major, int minor, int platform, int theme, int mode, bool palette, string type, bool flat)
     {
-        (Module1.WindowsVersion, Module1.ThemeActive, Module1.bim, Module1.bin) = ((major, minor, platform), theme, mode, mode);
+        (Module1.WindowsVersion, Module1.ThemeActive, Module1.xpDrawMode, Module1.drawMode) = ((major, minor, platform), theme, mode, mode);
         Module1.InitShellType();
-        Assert.Equal(type, Module1.bib.ToString());
+        Assert.Equal(type, Module1.shellType.ToString());
         Assert.Equal(type == "Win32s" || type == "WinNT3" ? 0 : 1, Module1.GetShellTypeCategory());
         Assert.Equal(type == "WinXP" && theme == 1 ? 1 : 0, Module1.IsSpecialShellWithoutFlag());
         var data = (int*)Module1.@new(40);

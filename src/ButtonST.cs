@@ -66,8 +66,8 @@ internal unsafe partial class Module1
     {
         tagRECT inner = new tagRECT { left = rect->left + 1, top = rect->top + 1, right = rect->right - 1, bottom = rect->bottom - 1 };
         bool pressed = button->m_bPressed != 0;
-        eck(dc, rect, GetSysColor(pressed ? 21 : 20), GetSysColor(pressed ? 20 : 21));
-        eck(dc, &inner, GetSysColor(pressed ? 16 : 22), GetSysColor(pressed ? 22 : 16));
+        Draw3dRect(dc, rect, GetSysColor(pressed ? 21 : 20), GetSysColor(pressed ? 20 : 21));
+        Draw3dRect(dc, &inner, GetSysColor(pressed ? 16 : 22), GetSysColor(pressed ? 22 : 16));
         return 0;
     }
 }

@@ -47,8 +47,8 @@ internal unsafe partial class Module1 {
     internal unsafe static void InitButtonStyle(CButtonST* button) {
         uint typeStyle; uint style;
         // Only the low 16 bits of the window style are kept, and the low 5 of those give the
-        // button type. The type is read before dzm is called, so it reflects the style the control
-        // was created with.
+        // button type. The type is read before ModifyWndStyle is called, so it reflects the style
+        // the control was created with.
         style = (uint)GetWindowLongW(button->m_hWnd, -16) & 0x0000FFFF;
         typeStyle = style & 0x0000001F;
         button->m_nTypeStyle = typeStyle;
@@ -61,16 +61,16 @@ internal unsafe partial class Module1 {
             button->m_bIsDefault = 1;
             button->m_nTypeStyle = 0;
         }
-        dzm((CWnd*)button, 0x0000001F, 0x0000000B, 0x00000020);
-        dmc((CWnd*)button);
+        ModifyWndStyle((CWnd*)button, 0x0000001F, 0x0000000B, 0x00000020);
+        ButtonPreSubclassWindow((CWnd*)button);
         return;
     }
         
     internal unsafe static uint GetButtonStyleFlags(CButtonST* button) {
         uint style;
         style = (uint)CallDefaultWndProc((CWnd*)button);
-        // Adds 16 for a default button and 32 otherwise to whatever dkr returns. For example, dkr
-        // returning 0x4 on a default button gives 0x14.
+        // Adds 16 for a default button and 32 otherwise to whatever CallDefaultWndProc returns. For
+        // example, 0x4 on a default button gives 0x14.
         return (button->m_bIsDefault != 0 ? 16u : 32u) | style;
     }
 
@@ -80,9 +80,9 @@ internal unsafe partial class Module1 {
     }
 
     internal unsafe static void InitColors(CButtonST* button) {
-        eel((CWnd*)button);
-        ebr(&button->m_MaskDC);
-        dld((CGdiObject*)&button->m_bitmapMask);
+        ButtonOnSysColorChange((CWnd*)button);
+        DeleteDc(&button->m_MaskDC);
+        DeleteGdiObject((CGdiObject*)&button->m_bitmapMask);
         // All three back/fore pairs get the same two system colours, so every state looks alike
         // until a caller sets its own colours.
         button->m_crBack1 = GetSysColor(15);
@@ -139,10 +139,10 @@ internal unsafe partial class Module1 {
             hwndWnd = (HWND__*)button->m_hWnd;
             pWndNext = WndFromHandle(GetNextDlgTabItem(pWndParent->m_hWnd, hwndWnd, 0));
             if (pWndNext != null) {
-                dtm(pWndNext);
+                SetWndFocus(pWndNext);
             }
             else {
-                dtm(WndFromHandle(GetParent(button->m_hWnd)));
+                SetWndFocus(WndFromHandle(GetParent(button->m_hWnd)));
             }
             if (button->m_bDefault != 0 && button->m_bMouseOnButton != 0) {
                 button->m_bMouseOnButton = 0;
@@ -185,7 +185,7 @@ internal unsafe partial class Module1 {
         if (hCursor != 0) {
             SetCursor(hCursor);
             // Returning 1 tells the framework the cursor is set. Without a custom cursor, the
-            // handling is left to dkr.
+            // handling is left to CallDefaultWndProc.
             return 1;
         }
         return CallDefaultWndProc((CWnd*)button);
@@ -257,11 +257,11 @@ internal unsafe partial class Module1 {
         if (button->m_bPressed != 0) {
 
             // The two system colours swap order between the pressed and unpressed states.
-            eck(pDC, pRect, GetSysColor(16), GetSysColor(20));
+            Draw3dRect(pDC, pRect, GetSysColor(16), GetSysColor(20));
             return 0;
 
         }
-        eck(pDC, pRect, GetSysColor(20), GetSysColor(16));
+        Draw3dRect(pDC, pRect, GetSysColor(20), GetSysColor(16));
         return 0;
     }
 
@@ -315,13 +315,13 @@ internal unsafe partial class Module1 {
             case Json.ValueType.arrayValue:
             case Json.ValueType.objectValue:
             {
-                // map_1 keeps the raw 32-byte block so it can be deleted if dia throws. The
-                // exception is then rethrown, and value->map_ is not set.
+                // map_1 keeps the raw 32-byte block so it can be deleted if ConstructMap throws.
+                // The exception is then rethrown, and value->map_ is not set.
                 std.StringBuffer* map_ = (std.StringBuffer*)@new(32U);
                 std.StringBuffer* map_1 = map_;
                 try {
                     if (map_ != null) {
-                        map_ = dia(map_);
+                        map_ = ConstructMap(map_);
                     }
                     else {
                         map_ = null;
@@ -398,7 +398,7 @@ internal unsafe partial class Module1 {
         hCopiedBitmap = (HBITMAP__*)CopyImage(hSourceBitmap, 0, 0, 0, 0);
         // The old handle is released before the copy is attached, so the same CBitmap object is
         // reused.
-        dld((CGdiObject*)pbmpOldBkgd);
+        DeleteGdiObject((CGdiObject*)pbmpOldBkgd);
         AttachGdiObject((CGdiObject*)pbmpOldBkgd, (void*)hCopiedBitmap);
         // The && chain stops at the first failing check. On failure, the valid and dirty flags
         // keep their earlier values and 0 is returned.
@@ -426,7 +426,7 @@ internal unsafe partial class Module1 {
         // through the attribute DC.
         if ((pPalette != (CPalette*)0x0) && ((GetDeviceCaps(pTargetDC->m_hAttribDC,0x26) & 0x100U) != 0))
         {
-            eeo(pTargetDC,pPalette,0);
+            SelectPalette(pTargetDC,pPalette,0);
             RealizePalette(pTargetDC->m_hDC);
         }
         result = 0;
@@ -454,7 +454,7 @@ internal unsafe partial class Module1 {
         // and even an empty string needs 1.
         status = WideCharToMultiByte(0, 0, lpwszValue, -1, null, 0, null, null);
         if (status != 0) {
-            buffer = dqt((uint)status);
+            buffer = NewArray((uint)status);
             *ppszValue = (sbyte*)buffer;
             if (WideCharToMultiByte(0, 0, lpwszValue, -1, *ppszValue, status, null, null) != 0) {
                 if (pdwSize != null) {

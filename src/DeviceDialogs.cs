@@ -118,10 +118,10 @@ internal unsafe partial class Module1
     }
 
     /// <summary>The event list (+116) in report view (LVS_REPORT).</summary>
-    internal static void ShowListEventPrimary(CDlgListEvent* dialog) => dzm((CWnd*)((byte*)dialog + 116), 3, 1, 0);
+    internal static void ShowListEventPrimary(CDlgListEvent* dialog) => ModifyWndStyle((CWnd*)((byte*)dialog + 116), 3, 1, 0);
 
     /// <summary>The event list (+116) in icon view (LVS_ICON).</summary>
-    internal static void ShowListEventSecondary(CDlgListEvent* dialog) => dzm((CWnd*)((byte*)dialog + 116), 3, 0, 0);
+    internal static void ShowListEventSecondary(CDlgListEvent* dialog) => ModifyWndStyle((CWnd*)((byte*)dialog + 116), 3, 0, 0);
 
     /// <summary>Template 2025 holds no control the code binds or looks up; TRUE lets the dialog
     /// manager give the focus.</summary>
@@ -132,6 +132,6 @@ internal unsafe partial class Module1
     /// <summary>The three password fields (223-225) start empty.</summary>
     internal static void LoadPasswdFields(CDevModifyPasswd* dialog)
     {
-        for (int id = 223; id <= 225; id++) dqv(GetDialogItem((CWnd*)dialog, id), noText);
+        for (int id = 223; id <= 225; id++) SetWndText(GetDialogItem((CWnd*)dialog, id), noText);
     }
 }

@@ -41,8 +41,8 @@ internal unsafe partial class Module1
     internal static int OnDockPageBarCreate(CDockPageBar* bar, tagCREATESTRUCTW* cs) => OnSizingBarCreate((CSizingControlBar*)bar, cs);
 
     /// <summary>The pin of a docked page bar: the bar leaves its frame to auto-hide.</summary>
-    internal static void AutoHideDockPageBar(CDockPageBar* bar) => dux(*(int*)((byte*)bar + 140), (CControlBar*)bar, 0, 0);
+    internal static void AutoHideDockPageBar(CDockPageBar* bar) => ShowControlBar(*(int*)((byte*)bar + 140), (CControlBar*)bar, 0, 0);
 
     /// <summary>The pin of the auto-hide window: its bar (the address it keeps) is shown in its frame again.</summary>
-    internal static void RestoreAutoHideBar(int wnd) => dux(*(int*)(wnd + 140), (CControlBar*)wnd, 1, 0);
+    internal static void RestoreAutoHideBar(int wnd) => ShowControlBar(*(int*)(wnd + 140), (CControlBar*)wnd, 1, 0);
 }

@@ -237,7 +237,7 @@ internal partial class Module1
         CWnd* child = WndFromHandle(GetWindow(*(int*)((nint)wnd + 32), 5));
         if (child != null)
         {
-            dkn(child, 0, 0, cx, cy, 1);
+            MoveWnd(child, 0, 0, cx, cy, 1);
         }
         SendMessageW(*(int*)((nint)wnd + 32), 133, 0, 0);
     }
@@ -245,7 +245,7 @@ internal partial class Module1
     {
         *(int*)((nint)wnd + 212) = 1;
         SendMessageW(*(int*)((nint)wnd + 32), 133, 0, 0);
-        dtm((CWnd*)wnd);
+        SetWndFocus((CWnd*)wnd);
         return CallDefaultWndProc((CWnd*)wnd);
     }
     internal static unsafe void OnFloatWndLButtonUp(CAHFloatWnd* wnd, uint nHitTest, CPoint point)
@@ -359,7 +359,7 @@ internal partial class Module1
     }
     internal static unsafe void ReleasePageItem(CPageItem* item)
     {
-        dlf((ATL.FixedBlock*)((nint)item + 4));
+        DestroyString((ATL.FixedBlock*)((nint)item + 4));
     }
     /// <summary>
     /// Throws on a null position. Otherwise it advances the position to the node's first field and
@@ -409,7 +409,7 @@ internal partial class Module1
         {
             if (*(int*)((nint)bar + 396) == 0)
             {
-                dux(*(int*)((nint)bar + 140), (CControlBar*)bar, 0, 0);
+                ShowControlBar(*(int*)((nint)bar + 140), (CControlBar*)bar, 0, 0);
             }
         }
         else
@@ -455,7 +455,7 @@ internal partial class Module1
         {
             CDockPageBar* titleField;
             CPageItem* item;
-            __POSITION* position = ecj((CPtrList*)((nint)bar + 252), nIndex);
+            __POSITION* position = FindListIndex((CPtrList*)((nint)bar + 252), nIndex);
             if (position != null)
             {
                 item = (CPageItem*)*(int*)((nint)position + 8);
@@ -463,8 +463,8 @@ internal partial class Module1
                 {
                     *(int*)((nint)bar + 308) = nIndex;
                     titleField = (CDockPageBar*)((nint)bar + 332);
-                    dqp((ATL.FixedBlock*)titleField, (ATL.FixedBlock*)((nint)item + 4));
-                    dqv((CWnd*)bar, GetStringData((ATL.Base64Encoder*)titleField));
+                    AssignString((ATL.FixedBlock*)titleField, (ATL.FixedBlock*)((nint)item + 4));
+                    SetWndText((CWnd*)bar, GetStringData((ATL.Base64Encoder*)titleField));
                     SendMessageW(*(int*)((nint)bar + 32), 133, 0, 0);
                     InvalidateRect(*(int*)((nint)bar + 32), 0, 1);
                 }
@@ -497,7 +497,7 @@ internal partial class Module1
     }
     internal static unsafe int OnSizingBarCreate(CSizingControlBar* bar, tagCREATESTRUCTW* lpCreateStruct)
     {
-        if (ecv((CControlBar*)bar, lpCreateStruct) == -1)
+        if (ControlBarOnCreate((CControlBar*)bar, lpCreateStruct) == -1)
         {
             return -1;
         }
@@ -524,11 +524,11 @@ internal partial class Module1
                 break;
             default:
                 // Only bars outside the four dock ids reach this branch, and only when the parent
-                // frame passes the ebx test. Bits 12 are then ORed into the frame field at +228.
-                if (ebx((CObject*)eby((CWnd*)bar), ecd()) != 0)
+                // frame is the floating mini-frame. Bits 12 are then ORed into the frame field at +228.
+                if (IsKindOf((CObject*)GetParentFrame((CWnd*)bar), GetMiniDockFrameWndRuntimeClass()) != 0)
                 {
-                    dqv(*(int*)((nint)bar + 144), lParam);
-                    CFrameWnd* frame = eby((CWnd*)bar);
+                    SetWndText(*(int*)((nint)bar + 144), lParam);
+                    CFrameWnd* frame = GetParentFrame((CWnd*)bar);
                     *(int*)((nint)frame + 228) = *(int*)((nint)frame + 228) | 12;
                 }
                 break;
@@ -588,7 +588,7 @@ internal partial class Module1
     }
     internal static unsafe void FreePointerArray(PointerArray* array)
     {
-        eaf((CPtrArray*)array);
+        DestroyPtrArray((CPtrArray*)array);
     }
     /// <summary>
     /// SWP_FRAMECHANGED (32) is forced on every position change so the non-client area is
@@ -597,10 +597,10 @@ internal partial class Module1
     internal static unsafe void OnSizingBarWindowPosChanging(CSizingControlBar* bar, tagWINDOWPOS* lpwndpos)
     {
         *(int*)((nint)lpwndpos + 24) = *(int*)((nint)lpwndpos + 24) | 32;
-        ecu((CControlBar*)bar, lpwndpos);
+        ControlBarOnWindowPosChanging((CControlBar*)bar, lpwndpos);
         // The parent's id is cached at +240 after the base handler runs. IsFloatingStyle,
         // IsHorizontalDockStyle, IsDockedVertically and OnSizingBarNotify all read that cache.
-        int dockBarId = dsn(WndFromHandle(GetParent(*(int*)((nint)bar + 32))));
+        int dockBarId = GetWndCtrlId(WndFromHandle(GetParent(*(int*)((nint)bar + 32))));
         *(int*)((nint)bar + 240) = dockBarId;
         switch (dockBarId)
         {
@@ -622,7 +622,7 @@ internal partial class Module1
     }
     internal static unsafe void LoadSizingBarState(CSizingControlBar* bar, uint uFlags, char* lpszSection)
     {
-        ect((CWnd*)bar, uFlags, lpszSection);
+        WndOnSettingChange((CWnd*)bar, uFlags, lpszSection);
         CSizingControlBar* dragFullField = (CSizingControlBar*)((nint)bar + 236);
         *(int*)dragFullField = 0;
         // The drag setting is re-read after the state load so it follows the current system
@@ -637,7 +637,7 @@ internal partial class Module1
             CWnd* child = WndFromHandle(GetWindow(*(int*)((nint)bar + 32), 5));
             if (child != null)
             {
-                dkn(child, 0, 0, cx, cy, 1);
+                MoveWnd(child, 0, 0, cx, cy, 1);
             }
         }
     }
@@ -673,15 +673,15 @@ internal partial class Module1
     }
     internal static unsafe void FreeManagedPointerArray(ManagedPointerArray* array)
     {
-        eaf((CPtrArray*)array);
+        DestroyPtrArray((CPtrArray*)array);
     }
     internal static unsafe CRuntimeClass* GetBCMenuRuntimeClass()
     {
-        return eeg();
+        return GetMenuRuntimeClass();
     }
     internal static unsafe void FreeMenuDataArray(MenuDataArray* array)
     {
-        eaf((CPtrArray*)array);
+        DestroyPtrArray((CPtrArray*)array);
     }
     /// <summary>
     /// This depends on the order of Win32Type: values below 2 map to 0 and the rest map to 1.
@@ -721,8 +721,8 @@ internal partial class Module1
     }
     internal static unsafe void SetMenuDataText(BCMenuData* data, char* szWideString)
     {
-        // The previous text pointer goes to dkc before it is overwritten.
-        dkc(*(int*)data);
+        // The previous text pointer goes to DeleteArray before it is overwritten.
+        DeleteArray(*(int*)data);
         if (szWideString != null)
         {
             char* end = szWideString;
@@ -751,7 +751,7 @@ internal partial class Module1
             {
                 byteCount = uint.MaxValue;
             }
-            buffer = dqt(byteCount);
+            buffer = NewArray(byteCount);
             *(int*)data = (int)buffer;
             // When allocation fails, the stored text stays null and nothing is copied.
             if (buffer != null)
@@ -778,7 +778,7 @@ internal partial class Module1
         // Palette devices (RASTERCAPS with RC_PALETTE) always use DrawMenuItem3D. Otherwise
         // xpDrawMode decides on WinXP when IsClassicLook returns 0, and drawMode decides everywhere
         // else.
-        if ((GetDeviceCaps(*(int*)((nint)dkz(*(int*)((nint)drawItem + 24)) + 8), 38) & 256) != 0)
+        if ((GetDeviceCaps(*(int*)((nint)DcFromHandle(*(int*)((nint)drawItem + 24)) + 8), 38) & 256) != 0)
         {
             DrawMenuItem3D(menu, drawItem);
         }
@@ -877,7 +877,7 @@ internal partial class Module1
     }
     internal static unsafe void FreeObjectPointerArray(ObjectPointerArray* array)
     {
-        eaf((CPtrArray*)array);
+        DestroyPtrArray((CPtrArray*)array);
     }
     /// <summary>
     /// Returns the color-table size. A nonzero biClrUsed wins; otherwise 1, 4 and 8 bits give 2, 16
@@ -951,7 +951,7 @@ internal partial class Module1
     }
     internal static unsafe CMenu* GetSubMenuAt(BCMenu* menu, int nPos)
     {
-        return ecl(GetSubMenu(*(int*)((nint)menu + 4), nPos));
+        return MenuFromHandle(GetSubMenu(*(int*)((nint)menu + 4), nPos));
     }
     internal static unsafe BCMenuData** GetMenuDataRefAt(MenuDataArray* array, int nIndex)
     {
@@ -979,14 +979,14 @@ internal partial class Module1
     {
         if ((*(int*)((nint)archive + 24) & 1) == 0)
         {
-            eds(archive, (uint)(*(int*)((nint)array + 8)));
+            WriteCount(archive, (uint)(*(int*)((nint)array + 8)));
         }
         else
         {
-            uint count = edr(archive);
+            uint count = ReadCount(archive);
             // The array is resized before the buffer pointer at +4 is read below, so elements land
             // in the resized storage.
-            dek(array, (int)count, -1);
+            SetSize(array, (int)count, -1);
         }
         SerializeIntElements(archive, (int*)*(int*)((nint)array + 4), *(int*)((nint)array + 8));
     }
@@ -1024,12 +1024,12 @@ internal partial class Module1
     {
         if ((*(int*)((nint)archive + 24) & 1) == 0)
         {
-            eds(archive, (uint)(*(int*)((nint)array + 8)));
+            WriteCount(archive, (uint)(*(int*)((nint)array + 8)));
         }
         else
         {
-            uint count = edr(archive);
-            dem(array, (int)count, -1);
+            uint count = ReadCount(archive);
+            SetSize(array, (int)count, -1);
         }
         SerializeIntElements(archive, (int*)*(int*)((nint)array + 4), *(int*)((nint)array + 8));
     }
@@ -1062,7 +1062,7 @@ internal partial class Module1
                     {
                         chunk = 536870911u;
                     }
-                    edq(ar, (void*)cursor, chunk * 4u);
+                    ArchiveWrite(ar, (void*)cursor, chunk * 4u);
                     remaining = remaining - chunk;
                     cursor = (int*)((int)(chunk * 4u) + (nint)cursor);
                 }
@@ -1088,7 +1088,7 @@ internal partial class Module1
                     uint chunkBytes = chunk * 4u;
                     // A short read ends the loop with an archive exception instead of leaving part
                     // of the buffer unfilled.
-                    if (edp(ar, (void*)cursor, chunkBytes) != chunkBytes)
+                    if (ArchiveRead(ar, (void*)cursor, chunkBytes) != chunkBytes)
                     {
                         AfxThrowArchiveException(3, 0);
                         return;

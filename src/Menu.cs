@@ -24,7 +24,7 @@ internal unsafe partial class Module1
         int h = *(int*)((nint)menu + 4);
         int* info = stackalloc int[12];
         FixedBlock text;
-        *(int*)&text = (int)dqt(256);
+        *(int*)&text = (int)NewArray(256);
         AppendPointer((CPtrArray*)menuHandles, (void*)h);
         for (int i = 0; i < GetMenuItemCount(h); i++)
         {
@@ -32,9 +32,9 @@ internal unsafe partial class Module1
             GetMenuItemInfoW(h, (uint)i, 1, info);
             int sub = info[5];
             AppendPointer((CPtrArray*)((byte*)owner + 8), ModifyMenuItemWithData(menu, (uint)i, (uint)(info[2] | info[3] | (sub != 0 ? 0x510 : 0x500)), (uint)(sub != 0 ? sub : info[4]), &text));
-            if (sub != 0) OwnerDrawItems(owner, (BCMenu*)ecl(sub));
+            if (sub != 0) OwnerDrawItems(owner, (BCMenu*)MenuFromHandle(sub));
         }
-        dkc(*(int*)&text);
+        DeleteArray(*(int*)&text);
     }
 
     /// <summary>Is this one of the loaded menus.</summary>
@@ -99,11 +99,11 @@ internal unsafe partial class Module1
         {
             r.top = (r.top + r.bottom) / 2 - 1;
             r.bottom = r.top + 2;
-            eck(dkz(hdc), &r, GetSysColor(16), GetSysColor(20));
+            Draw3dRect(DcFromHandle(hdc), &r, GetSysColor(16), GetSysColor(20));
             return;
         }
         Fill(hdc, &r, GetSysColor((state & 1) != 0 ? 13 : 4));
-        if ((state & 8) != 0) eck(dkz(hdc), &box, GetSysColor(16), GetSysColor(20));
+        if ((state & 8) != 0) Draw3dRect(DcFromHandle(hdc), &box, GetSysColor(16), GetSysColor(20));
         r.left = box.right + 4;
         if ((state & 2) != 0) Text(hdc, d[11], new tagRECT { left = r.left + 1, top = r.top + 1, right = r.right + 1, bottom = r.bottom + 1 }, 20);
         Text(hdc, d[11], r, (state & 2) != 0 ? 16 : (state & 1) != 0 ? 14 : 7);
@@ -121,7 +121,7 @@ internal unsafe partial class Module1
         if ((state & 3) == 1)
         {
             Fill(hdc, &r, ScaleColorBrightness(hl, 0.7));
-            eck(dkz(hdc), &r, hl, hl);
+            Draw3dRect(DcFromHandle(hdc), &r, hl, hl);
         }
         else
         {
@@ -142,7 +142,7 @@ internal unsafe partial class Module1
         {
             s.left++; s.top++; s.right--; s.bottom--;
             Fill(hdc, &s, ScaleColorBrightness(hl, 0.8));
-            eck(dkz(hdc), &s, hl, hl);
+            Draw3dRect(DcFromHandle(hdc), &s, hl, hl);
         }
         Text(hdc, d[11], r, (state & 2) != 0 ? 16 : 7);
     }

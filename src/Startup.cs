@@ -116,7 +116,7 @@ internal unsafe partial class Module1
         lockHandle = 0;
     }
 
-    internal static void AtExitCleanup() => eaf(devInfos);
-    internal static void FirstExitHandler() => dld((CGdiObject*)videoBrush);
-    internal static void SecondExitHandler() => dld((CGdiObject*)videoPen);
+    internal static void AtExitCleanup() => DestroyPtrArray(devInfos);
+    internal static void FirstExitHandler() => DeleteGdiObject((CGdiObject*)videoBrush);
+    internal static void SecondExitHandler() => DeleteGdiObject((CGdiObject*)videoPen);
 }

@@ -78,9 +78,9 @@ internal unsafe partial class Module1
     internal static unsafe void* malloc(uint size) => Arena.Alloc(size);
     internal static unsafe void free(void* pointer) => Arena.Free(pointer);
     /// <summary>operator new[]</summary>
-    internal static unsafe void* dqt(uint size) => Arena.Alloc(size);
+    internal static unsafe void* NewArray(uint size) => Arena.Alloc(size);
     /// <summary>operator delete[] on the int address the caller keeps.</summary>
-    internal static unsafe void dkc(int address) => Arena.Free((void*)address);
+    internal static unsafe void DeleteArray(int address) => Arena.Free((void*)address);
 
     /// <summary>memcpy_s: EINVAL (22) for null pointers, ERANGE (34) when the count is past the
     /// destination (which is then zeroed), 0 on success.</summary>
@@ -118,7 +118,7 @@ internal unsafe partial class Module1
     internal static unsafe void ___CxxCallUnwindDelDtor(delegate*<void*, void> destructor, void* block) => destructor(block);
 
     /// <summary>std::string copy (28 bytes: +4 arena text, +20 length).</summary>
-    internal static unsafe void dka(std.ValueHolder* target, std.ValueHolder* source)
+    internal static unsafe void CopyStdString(std.ValueHolder* target, std.ValueHolder* source)
     {
         string s = Arena.Read((char*)*(int*)((byte*)source + 4));
         *(int*)((byte*)target + 4) = (int)Arena.Text(s);
@@ -126,7 +126,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>std::string destruction.</summary>
-    internal static unsafe void dkb(std.ValueHolder* target)
+    internal static unsafe void DestroyStdString(std.ValueHolder* target)
     {
         Arena.Free((void*)*(int*)((byte*)target + 4));
         *(int*)((byte*)target + 4) = 0;
@@ -135,7 +135,7 @@ internal unsafe partial class Module1
 
     /// <summary>std::map constructor for the JSON object map: an empty tree whose head node links to
     /// itself.</summary>
-    internal static unsafe std.StringBuffer* dia(std.StringBuffer* map)
+    internal static unsafe std.StringBuffer* ConstructMap(std.StringBuffer* map)
     {
         var head = (std.TreeBase._Node*)Arena.Alloc((uint)sizeof(std.TreeBase._Node));
         head->_Left = head->_Parent = head->_Right = head;

@@ -146,19 +146,19 @@ internal static unsafe class Mfc
             case AfxSig.v_NMHDR: ((delegate*<void*, tagNMHDR*, int*, void>)f)(o, (tagNMHDR*)l, &result); break;
             case AfxSig.l_wl: result = ((delegate*<void*, uint, int, int>)f)(o, w, l); break;
             case AfxSig.v_u_pt: ((delegate*<void*, uint, CPoint, void>)f)(o, w, pt); break;
-            case AfxSig.b_D: result = ((delegate*<void*, CDC*, int>)f)(o, Module1.dkz((int)w)); break;
+            case AfxSig.b_D: result = ((delegate*<void*, CDC*, int>)f)(o, Module1.DcFromHandle((int)w)); break;
             case AfxSig.i_CREATE: result = ((delegate*<void*, tagCREATESTRUCTW*, int>)f)(o, (tagCREATESTRUCTW*)l); break;
             case AfxSig.v_MMI: ((delegate*<void*, tagMINMAXINFO*, void>)f)(o, (tagMINMAXINFO*)l); break;
             case AfxSig.v_W: ((delegate*<void*, CWnd*, void>)f)(o, Wnd((int)w)); break;
             case AfxSig.v_i: ((delegate*<void*, int, void>)f)(o, (int)w); break;
             case AfxSig.v_b_u: ((delegate*<void*, int, uint, void>)f)(o, (int)w, (uint)l); break;
-            case AfxSig.hbr_D_W_u: result = (int)((delegate*<void*, CDC*, CWnd*, uint, HBRUSH__*>)f)(o, Module1.dkz((int)w), Wnd(l), msg - 0x132u); break;
-            case AfxSig.hbr_D_u: result = (int)((delegate*<void*, CDC*, uint, HBRUSH__*>)f)(o, Module1.dkz((int)w), msg - WM_REFLECT_BASE - 0x132u); break;
+            case AfxSig.hbr_D_W_u: result = (int)((delegate*<void*, CDC*, CWnd*, uint, HBRUSH__*>)f)(o, Module1.DcFromHandle((int)w), Wnd(l), msg - 0x132u); break;
+            case AfxSig.hbr_D_u: result = (int)((delegate*<void*, CDC*, uint, HBRUSH__*>)f)(o, Module1.DcFromHandle((int)w), msg - WM_REFLECT_BASE - 0x132u); break;
             case AfxSig.v_DRAW: ((delegate*<void*, tagDRAWITEMSTRUCT*, void>)f)(o, (tagDRAWITEMSTRUCT*)l); break;
             case AfxSig.v_u_i_i: ((delegate*<void*, uint, int, int, void>)f)(o, w, (short)(l & 0xFFFF), (short)(l >> 16)); break;
             case AfxSig.i_W_u_u: result = ((delegate*<void*, CWnd*, uint, uint, int>)f)(o, Wnd((int)w), (uint)(l & 0xFFFF), (uint)l >> 16); break;
             case AfxSig.v_u_W_b: ((delegate*<void*, uint, CWnd*, int, void>)f)(o, w & 0xFFFF, Wnd(l), (int)(w >> 16)); break;
-            case AfxSig.l_u_u_M: result = ((delegate*<void*, uint, uint, CMenu*, int>)f)(o, w & 0xFFFF, w >> 16, Module1.ecl(l)); break;
+            case AfxSig.l_u_u_M: result = ((delegate*<void*, uint, uint, CMenu*, int>)f)(o, w & 0xFFFF, w >> 16, Module1.MenuFromHandle(l)); break;
             case AfxSig.v_POS: ((delegate*<void*, tagWINDOWPOS*, void>)f)(o, (tagWINDOWPOS*)l); break;
             case AfxSig.v_u_sz: ((delegate*<void*, uint, char*, void>)f)(o, w, (char*)l); break;
             case AfxSig.v_i_u_u: ((delegate*<void*, uint, uint, CWnd*, void>)f)(o, w & 0xFFFF, w >> 16, Wnd(l)); break;
@@ -202,7 +202,7 @@ internal static unsafe class Mfc
                 if (d != null && d->OnDraw != null)
                 {
                     int dc = Win32.GdiNew("dc");
-                    ((delegate*<void*, CDC*, void>)d->OnDraw)((void*)w.Object, Module1.dkz(dc));
+                    ((delegate*<void*, CDC*, void>)d->OnDraw)((void*)w.Object, Module1.DcFromHandle(dc));
                     Win32.Gdi.Remove(dc);
                 }
                 return 0;

@@ -45,21 +45,21 @@ internal unsafe partial class Module1
     internal static unsafe int ShowWnd(CWnd* wnd, int cmd) => ShowWindowByHandle((uint)wnd->m_hWnd, cmd);
     internal static unsafe int SetWndPos(CWnd* wnd, int after, int x, int y, int cx, int cy, uint flags) => SetWindowPos(wnd->m_hWnd, after, x, y, cx, cy, flags);
     /// <summary>CWnd::MoveWindow</summary>
-    internal static unsafe void dkn(CWnd* wnd, int x, int y, int cx, int cy, int repaint) => SetWindowPos(wnd->m_hWnd, 0, x, y, cx, cy, 4);
+    internal static unsafe void MoveWnd(CWnd* wnd, int x, int y, int cx, int cy, int repaint) => SetWindowPos(wnd->m_hWnd, 0, x, y, cx, cy, 4);
     /// <summary>CWnd::OnDestroy</summary>
     internal static unsafe void OnWndDestroy(CWnd* wnd) => CallDefaultWndProc(wnd);
     /// <summary>CWnd::GetDlgCtrlID</summary>
-    internal static unsafe int dsn(CWnd* wnd) => wnd == null ? 0 : Win32.Get(wnd->m_hWnd)?.Id ?? 0;
+    internal static unsafe int GetWndCtrlId(CWnd* wnd) => wnd == null ? 0 : Win32.Get(wnd->m_hWnd)?.Id ?? 0;
 
     /// <summary>CWnd::SetFocus: returns the window that had the focus.</summary>
-    internal static unsafe CWnd* dtm(CWnd* wnd) => WndFromHandle(SetFocus(wnd == null ? 0 : wnd->m_hWnd));
+    internal static unsafe CWnd* SetWndFocus(CWnd* wnd) => WndFromHandle(SetFocus(wnd == null ? 0 : wnd->m_hWnd));
 
     /// <summary>CWnd::SetWindowText</summary>
-    internal static unsafe void dqv(CWnd* wnd, char* text) => SendMessageW(wnd->m_hWnd, 12, 0, text);
-    internal static unsafe void dqv(int wnd, int text) => SendMessageW(*(int*)(wnd + 32), 12, 0, text);
+    internal static unsafe void SetWndText(CWnd* wnd, char* text) => SendMessageW(wnd->m_hWnd, 12, 0, text);
+    internal static unsafe void SetWndText(int wnd, int text) => SendMessageW(*(int*)(wnd + 32), 12, 0, text);
 
     /// <summary>CWnd::ModifyStyle: a nonzero flags value also sends SWP_NOSIZE|NOMOVE|NOZORDER|NOACTIVATE.</summary>
-    internal static unsafe int dzm(CWnd* wnd, uint remove, uint add, uint flags)
+    internal static unsafe int ModifyWndStyle(CWnd* wnd, uint remove, uint add, uint flags)
     {
         int hwnd = wnd->m_hWnd;
         uint style = (uint)GetWindowLongW(hwnd, -16), now = style & ~remove | add;
@@ -198,9 +198,9 @@ internal unsafe partial class Module1
     }
 
     internal static unsafe void AssignString(FixedBlock* s, char* text) => AssignText(s, Arena.Read(text));
-    internal static unsafe void dle(FixedBlock* target, FixedBlock* source) => *(int*)target = *(int*)source == 0 ? 0 : (int)Arena.Text(Arena.Read((char*)*(int*)source));
-    internal static unsafe void dlf(FixedBlock* s) => AssignText(s, "");
-    internal static unsafe void dqp(FixedBlock* target, FixedBlock* source) => AssignText(target, Arena.Read(GetStringData((Base64Encoder*)source)));
+    internal static unsafe void CopyString(FixedBlock* target, FixedBlock* source) => *(int*)target = *(int*)source == 0 ? 0 : (int)Arena.Text(Arena.Read((char*)*(int*)source));
+    internal static unsafe void DestroyString(FixedBlock* s) => AssignText(s, "");
+    internal static unsafe void AssignString(FixedBlock* target, FixedBlock* source) => AssignText(target, Arena.Read(GetStringData((Base64Encoder*)source)));
     internal static unsafe int StringEquals(FixedBlock* s, char* text) => Arena.Read(GetStringData((Base64Encoder*)s)) == Arena.Read(text) ? 1 : 0;
     internal static unsafe int CompareStrings(FixedBlock* s, char* text) => Math.Sign(string.CompareOrdinal(Arena.Read(GetStringData((Base64Encoder*)s)), Arena.Read(text)));
 
@@ -230,18 +230,18 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CArray&lt;int&gt;::SetSize for the two int arrays.</summary>
-    internal static unsafe void dek(IntArray* array, int size, int growBy) => SetSize(array, size);
-    internal static unsafe void dem(ElementArray* array, int size, int growBy) => SetSize(array, size);
+    internal static unsafe void SetSize(IntArray* array, int size, int growBy) => SetSize(array, size);
+    internal static unsafe void SetSize(ElementArray* array, int size, int growBy) => SetSize(array, size);
 
     /// <summary>CPtrArray's destruction: frees the storage.</summary>
-    internal static unsafe void eaf(CPtrArray* array)
+    internal static unsafe void DestroyPtrArray(CPtrArray* array)
     {
         Arena.Free((void*)((int*)array)[1]);
         ((int*)array)[1] = ((int*)array)[2] = ((int*)array)[3] = 0;
     }
 
     /// <summary>CPtrList::FindIndex: the node at that index from the head, or null.</summary>
-    internal static unsafe __POSITION* ecj(CPtrList* list, int index)
+    internal static unsafe __POSITION* FindListIndex(CPtrList* list, int index)
     {
         if (index < 0 || index >= ((int*)list)[3]) return null;
         int node = ((int*)list)[1];
@@ -271,7 +271,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CArchive::Read: what is left, up to count; returns the bytes read.</summary>
-    internal static unsafe uint edp(CArchive* ar, void* buffer, uint count)
+    internal static unsafe uint ArchiveRead(CArchive* ar, void* buffer, uint count)
     {
         if ((ar->m_nMode & 1) == 0) AfxThrowArchiveException(2, 0);
         uint n = Math.Min(count, (uint)(ar->m_nSize - ar->m_nPos));
@@ -281,7 +281,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CArchive::Write: appends, growing the buffer.</summary>
-    internal static unsafe void edq(CArchive* ar, void* buffer, uint count)
+    internal static unsafe void ArchiveWrite(CArchive* ar, void* buffer, uint count)
     {
         if ((ar->m_nMode & 1) != 0) AfxThrowArchiveException(1, 0);
         byte* grown = (byte*)Arena.Alloc((uint)ar->m_nSize + count);
@@ -293,28 +293,28 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CArchive::ReadCount: a WORD, or 0xFFFF then a DWORD.</summary>
-    internal static unsafe uint edr(CArchive* ar)
+    internal static unsafe uint ReadCount(CArchive* ar)
     {
         ushort small;
-        if (edp(ar, &small, 2) != 2) AfxThrowArchiveException(3, 0);
+        if (ArchiveRead(ar, &small, 2) != 2) AfxThrowArchiveException(3, 0);
         if (small != 0xFFFF) return small;
         uint large;
-        if (edp(ar, &large, 4) != 4) AfxThrowArchiveException(3, 0);
+        if (ArchiveRead(ar, &large, 4) != 4) AfxThrowArchiveException(3, 0);
         return large;
     }
 
-    internal static unsafe void eds(CArchive* ar, uint count)
+    internal static unsafe void WriteCount(CArchive* ar, uint count)
     {
         ushort small = (ushort)Math.Min(count, 0xFFFFu);
-        edq(ar, &small, 2);
-        if (small == 0xFFFF) edq(ar, &count, 4);
+        ArchiveWrite(ar, &small, 2);
+        if (small == 0xFFFF) ArchiveWrite(ar, &count, 4);
     }
 
     // ---- GDI wrappers ----
     private static readonly Dictionary<int, int> tempDCs = new Dictionary<int, int>();
 
     /// <summary>CDC::FromHandle: one lasting CDC object per device context handle.</summary>
-    internal static unsafe CDC* dkz(int hdc)
+    internal static unsafe CDC* DcFromHandle(int hdc)
     {
         if (hdc == 0) return null;
         if (!tempDCs.TryGetValue(hdc, out int dc))
@@ -333,7 +333,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CDC::DeleteDC</summary>
-    internal static unsafe int ebr(CDC* dc)
+    internal static unsafe int DeleteDc(CDC* dc)
     {
         if (dc->m_hDC == 0) return 0;
         int ok = DeleteDC((HDC__*)dc->m_hDC);
@@ -349,7 +349,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CGdiObject::DeleteObject</summary>
-    internal static unsafe int dld(CGdiObject* obj)
+    internal static unsafe int DeleteGdiObject(CGdiObject* obj)
     {
         if (obj == null || obj->m_hObject == 0) return 0;
         int ok = DeleteObject((void*)obj->m_hObject);
@@ -368,16 +368,16 @@ internal unsafe partial class Module1
     internal static unsafe CGdiObject* SelectGdiObject(int hdc, void* handle) => GdiFromHandle((int)SelectObject((HDC__*)hdc, handle));
 
     /// <summary>CDC::SelectPalette</summary>
-    internal static unsafe CPalette* eeo(CDC* dc, CPalette* palette, int background)
+    internal static unsafe CPalette* SelectPalette(CDC* dc, CPalette* palette, int background)
         => (CPalette*)GdiFromHandle((int)SelectObject((HDC__*)dc->m_hDC, palette == null ? null : (void*)palette->m_hObject));
 
     /// <summary>CDC::Draw3dRect: top-left edges in one colour, bottom-right in the other.</summary>
-    internal static unsafe void eck(CDC* dc, tagRECT* r, uint topLeft, uint bottomRight)
+    internal static unsafe void Draw3dRect(CDC* dc, tagRECT* r, uint topLeft, uint bottomRight)
         => Host.Print($"Draw3dRect {r->left},{r->top},{r->right},{r->bottom} 0x{topLeft:X6} 0x{bottomRight:X6}");
 
     // ---- menus ----
     /// <summary>CMenu::FromHandle</summary>
-    internal static unsafe CMenu* ecl(int hmenu)
+    internal static unsafe CMenu* MenuFromHandle(int hmenu)
     {
         if (hmenu == 0) return null;
         var m = (CMenu*)Arena.Alloc(8);
@@ -386,14 +386,14 @@ internal unsafe partial class Module1
     }
 
     // ---- base-class handlers that run the default ----
-    internal static unsafe void dmc(CWnd* wnd) { }
-    internal static unsafe void eel(CWnd* wnd) => CallDefaultWndProc(wnd);
-    internal static unsafe void ect(CWnd* wnd, uint flags, char* section) => CallDefaultWndProc(wnd);
-    internal static unsafe void ecu(CControlBar* bar, tagWINDOWPOS* pos) => CallDefaultWndProc((CWnd*)bar);
-    internal static unsafe int ecv(CControlBar* bar, tagCREATESTRUCTW* cs) => CallDefaultWndProc((CWnd*)bar) == -1 ? -1 : 0;
+    internal static unsafe void ButtonPreSubclassWindow(CWnd* wnd) { }
+    internal static unsafe void ButtonOnSysColorChange(CWnd* wnd) => CallDefaultWndProc(wnd);
+    internal static unsafe void WndOnSettingChange(CWnd* wnd, uint flags, char* section) => CallDefaultWndProc(wnd);
+    internal static unsafe void ControlBarOnWindowPosChanging(CControlBar* bar, tagWINDOWPOS* pos) => CallDefaultWndProc((CWnd*)bar);
+    internal static unsafe int ControlBarOnCreate(CControlBar* bar, tagCREATESTRUCTW* cs) => CallDefaultWndProc((CWnd*)bar) == -1 ? -1 : 0;
 
     /// <summary>CFrameWnd::ShowControlBar on the frame whose address the bar keeps.</summary>
-    internal static unsafe void dux(int frame, CControlBar* bar, int show, int delay) => ShowWindowByHandle((uint)bar->m_hWnd, show != 0 ? 5 : 0);
+    internal static unsafe void ShowControlBar(int frame, CControlBar* bar, int show, int delay) => ShowWindowByHandle((uint)bar->m_hWnd, show != 0 ? 5 : 0);
 
     // ---- runtime classes ----
     internal static unsafe CRuntimeClass* GetObjectRuntimeClass() => Mfc.NewClass("CObject", 4, null);
@@ -406,12 +406,12 @@ internal unsafe partial class Module1
     internal static unsafe CRuntimeClass* GetSliderRuntimeClass() => Mfc.NewClass("CSliderCtrl", 84, &GetWndRuntimeClass);
     internal static unsafe CRuntimeClass* GetControlBarRuntimeClass() => Mfc.NewClass("CControlBar", 160, &GetWndRuntimeClass);
     /// <summary>RUNTIME_CLASS of the floating mini-frame.</summary>
-    internal static unsafe CRuntimeClass* ecd() => Mfc.NewClass("CMiniDockFrameWnd", 232, &GetFrameWndRuntimeClass);
+    internal static unsafe CRuntimeClass* GetMiniDockFrameWndRuntimeClass() => Mfc.NewClass("CMiniDockFrameWnd", 232, &GetFrameWndRuntimeClass);
     /// <summary>RUNTIME_CLASS(CMenu)</summary>
-    internal static unsafe CRuntimeClass* eeg() => Mfc.NewClass("CMenu", 8, &GetObjectRuntimeClass);
+    internal static unsafe CRuntimeClass* GetMenuRuntimeClass() => Mfc.NewClass("CMenu", 8, &GetObjectRuntimeClass);
 
     /// <summary>CObject::IsKindOf: the object's class or one of its bases.</summary>
-    internal static unsafe int ebx(CObject* obj, CRuntimeClass* cls)
+    internal static unsafe int IsKindOf(CObject* obj, CRuntimeClass* cls)
     {
         for (var c = obj == null ? null : Mfc.Desc((int)obj); c != null; c = c->m_pfnGetBaseClass == null ? null : ((delegate*<CRuntimeClass*>)c->m_pfnGetBaseClass)())
             if (c == cls) return 1;
@@ -419,10 +419,10 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CWnd::GetParentFrame: the nearest parent that is a frame window.</summary>
-    internal static unsafe CFrameWnd* eby(CWnd* wnd)
+    internal static unsafe CFrameWnd* GetParentFrame(CWnd* wnd)
     {
         for (int h = GetParent(wnd->m_hWnd); h != 0; h = GetParent(h))
-            if (ebx((CObject*)WndFromHandle(h), GetFrameWndRuntimeClass()) != 0) return (CFrameWnd*)WndFromHandle(h);
+            if (IsKindOf((CObject*)WndFromHandle(h), GetFrameWndRuntimeClass()) != 0) return (CFrameWnd*)WndFromHandle(h);
         return null;
     }
 

@@ -70,7 +70,7 @@ public unsafe class ControlTests
         Assert.Equal((1, 0, 32), (M.UpdateBackgroundBitmap(face, M.WndFromHandle(s), bmp), M.UpdateBackgroundBitmap(face, M.WndFromHandle(s), null), Win32.Get(s).Rect.right));
         var pal = (CPalette*)M.@new(8);
         int dc = Win32.GdiNew("dc", o => o.PaletteDevice = true), h0 = pal->m_hObject = Win32.GdiNew("palette");
-        Assert.Equal((1, h0), (M.BlitWithPalette(face, M.dkz(I(face, 16)), M.dkz(dc), 0, 0, 0, 0, 32, 16, pal), Win32.Gdi[dc].Selected["palette"]));
+        Assert.Equal((1, h0), (M.BlitWithPalette(face, M.DcFromHandle(I(face, 16)), M.DcFromHandle(dc), 0, 0, 0, 0, 32, 16, pal), Win32.Gdi[dc].Selected["palette"]));
     }
 
     [Fact]
@@ -124,7 +124,7 @@ public unsafe class ControlTests
     [Fact]
     public void DockRules()
     {
-        var mini = Make(M.ecd(), 0, out int frame);
+        var mini = Make(M.GetMiniDockFrameWndRuntimeClass(), 0, out int frame);
         var dock = Make(M.GetStaticExClass(), frame, out int dockBar);
         Assert.Equal(new[] { "0111 0 96 10", "0111 0 96 10", "0011 0 96 01", "0011 0 96 01", "1000 12 96 00" }, new[] { 59419, 59422, 59420, 59421, 0 }.Select(id =>
         {

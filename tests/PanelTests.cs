@@ -9,7 +9,7 @@ public unsafe class PanelTests
     [Fact]
     public void TabShowsOnePanelAndThePanelCommandResetsTheLocalOne()
     {
-        Module1.eaf(Module1.devInfos);
+        Module1.DestroyPtrArray(Module1.devInfos);
         File.Delete("devices.db");
         Program.Start();
         Host.Pump();
@@ -65,7 +65,7 @@ public unsafe class PanelTests
     [Fact]
     public void DevicePanelsListTheirDevicesAndFollowTheStore()
     {
-        Module1.eaf(Module1.devInfos);
+        Module1.DestroyPtrArray(Module1.devInfos);
         Store("cam1", "0", "cam2", "1", "cam3", "0");
         Program.Start();
         File.Delete("devices.db");

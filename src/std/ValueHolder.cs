@@ -6,13 +6,13 @@ namespace std {
     internal unsafe struct ValueHolder {
         [System.Runtime.CompilerServices.SpecialName]
         public static void CopyConstruct(ValueHolder* target, ValueHolder* source) {
-            Module1.dka(target, source);
+            Module1.CopyStdString(target, source);
         }
 
 
         [System.Runtime.CompilerServices.SpecialName]
         public static void DestroyValue(ValueHolder* target) {
-            Module1.dkb(target);
+            Module1.DestroyStdString(target);
         }
     }
 }
@@ -24,13 +24,13 @@ namespace ATL {
     internal unsafe struct FixedBlock {
         [System.Runtime.CompilerServices.SpecialName]
         public static void CopyConstruct(FixedBlock* target, FixedBlock* source) {
-            Module1.dle(target, source);
+            Module1.CopyString(target, source);
         }
 
 
         [System.Runtime.CompilerServices.SpecialName]
         public static void DestroyValue(FixedBlock* target) {
-            Module1.dlf(target);
+            Module1.DestroyString(target);
         }
     }
 }

@@ -317,8 +317,8 @@ internal unsafe partial class Module1 {
             {
                 // map_1 keeps the raw 32-byte block so it can be deleted if ConstructMap throws.
                 // The exception is then rethrown, and value->map_ is not set.
-                std.StringBuffer* map_ = (std.StringBuffer*)@new(32U);
-                std.StringBuffer* map_1 = map_;
+                std.map* map_ = (std.map*)@new(32U);
+                std.map* map_1 = map_;
                 try {
                     if (map_ != null) {
                         map_ = ConstructMap(map_);
@@ -441,7 +441,7 @@ internal unsafe partial class Module1 {
     }
 
     internal unsafe static char* GetBase64Buffer(CBase64* base64) {
-        return GetStringData((ATL.Base64Encoder*)base64);
+        return GetStringData((ATL.CString*)base64);
     }
 
     internal unsafe static int ConvertWideToAnsi(CHttpRequest* request, char* lpwszValue, sbyte** ppszValue, uint* pdwSize) {

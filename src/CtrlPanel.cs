@@ -132,7 +132,7 @@ internal unsafe partial class Module1
         {
             var info = (CDevInfo*)*(int*)GetPointerArrayElement(devInfos, i);
             if ((GetDevInfoValue(info) == 0 ? 1 : 0) != local) continue;
-            if (add) AddListItem((CListCtrl*)((byte*)panel + 116), n, GetStringData((Base64Encoder*)((byte*)info + 1724)));
+            if (add) AddListItem((CListCtrl*)((byte*)panel + 116), n, GetStringData((CString*)((byte*)info + 1724)));
             n++;
         }
         return n;

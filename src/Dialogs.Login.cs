@@ -75,7 +75,7 @@ internal unsafe partial class Module1
     internal static void SubmitSysLogin(CDlgSysLogin* b)
     {
         char* text = GetPasswordText((CWnd*)b);
-        int right = *text != 0 && g_SysSettings != null && StringEquals((FixedBlock*)g_SysSettings, text) != 0 ? 1 : 0;
+        int right = *text != 0 && g_SysSettings != null && StringEquals((CString*)g_SysSettings, text) != 0 ? 1 : 0;
         delete(text);
         if (right != 0)
         {
@@ -91,7 +91,7 @@ internal unsafe partial class Module1
     {
         if (g_SysSettings == null) g_SysSettings = (CSysSettings*)@new(40);
         char* text = GetPasswordText((CWnd*)b);
-        AssignString((FixedBlock*)g_SysSettings, text);
+        AssignString((CString*)g_SysSettings, text);
         delete(text);
         EndDialog(*(int*)((byte*)b + 32), 1);
     }

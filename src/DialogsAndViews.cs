@@ -824,15 +824,14 @@ internal partial class Module1
     {
         if (*(int*)((nint)b + 4L) == 0)
         {
-            CDllIsolationWrapperBase* wrapper = (CDllIsolationWrapperBase*)((byte*)b + 12L);
-            int handle = (int)GetModuleHandleW(GetStringData((Base64Encoder*)(nint)wrapper));
+            CString* moduleName = (CString*)((byte*)b + 12L);
+            int handle = (int)GetModuleHandleW(GetStringData(moduleName));
             *(int*)((nint)b + 4L) = handle;
             if (handle == 0)
             {
-                int wrapper2 = (int)LoadLibraryW(GetStringData((Base64Encoder*)(nint)wrapper));
-                *(int*)((nint)b + 4L) = wrapper2;
-                bool num = wrapper2 != 0;
-                *(sbyte*)((nint)b + 8L) = (sbyte)(num ? 1 : 0);
+                int loadedHandle = (int)LoadLibraryW(GetStringData(moduleName));
+                *(int*)((nint)b + 4L) = loadedHandle;
+                *(sbyte*)((nint)b + 8L) = (sbyte)(loadedHandle != 0 ? 1 : 0);
             }
         }
         return unchecked((HINSTANCE__*)(*(int*)((nint)b + 4L)));
@@ -901,9 +900,9 @@ internal partial class Module1
     /// Strict ordering: equal strings give false.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool IsStringLessThan(FixedBlock* str1, FixedBlock* str2)
+    internal static unsafe bool IsStringLessThan(CString* str1, CString* str2)
     {
-        return (CompareStrings(str1, GetStringData((Base64Encoder*)str2)) < 0) ? true : false;
+        return (CompareStrings(str1, GetStringData(str2)) < 0) ? true : false;
     }
 
     /// <summary>

@@ -359,7 +359,7 @@ internal partial class Module1
     }
     internal static unsafe void ReleasePageItem(CPageItem* item)
     {
-        DestroyString((ATL.FixedBlock*)((nint)item + 4));
+        DestroyString((ATL.CString*)((nint)item + 4));
     }
     /// <summary>
     /// Throws on a null position. Otherwise it advances the position to the node's first field and
@@ -463,8 +463,8 @@ internal partial class Module1
                 {
                     *(int*)((nint)bar + 308) = nIndex;
                     titleField = (CDockPageBar*)((nint)bar + 332);
-                    AssignString((ATL.FixedBlock*)titleField, (ATL.FixedBlock*)((nint)item + 4));
-                    SetWndText((CWnd*)bar, GetStringData((ATL.Base64Encoder*)titleField));
+                    AssignString((ATL.CString*)titleField, (ATL.CString*)((nint)item + 4));
+                    SetWndText((CWnd*)bar, GetStringData((ATL.CString*)titleField));
                     SendMessageW(*(int*)((nint)bar + 32), 133, 0, 0);
                     InvalidateRect(*(int*)((nint)bar + 32), 0, 1);
                 }
@@ -819,7 +819,7 @@ internal partial class Module1
         }
         return col;
     }
-    internal static unsafe BCMenuData* ModifyMenuItemWithData(BCMenu* menu, uint pos, uint nFlags, uint nID, ATL.FixedBlock* @string)
+    internal static unsafe BCMenuData* ModifyMenuItemWithData(BCMenu* menu, uint pos, uint nFlags, uint nID, ATL.CString* @string)
     {
         // The finally block frees the 40-byte block only when initialization did not finish.
         BCMenuData* allocated = (BCMenuData*)@new(40);
@@ -856,7 +856,7 @@ internal partial class Module1
         }
         *(int*)((nint)data + 16) = -1;
         *(int*)((nint)data + 4) = -1;
-        SetMenuDataText(data, GetStringData((ATL.Base64Encoder*)@string));
+        SetMenuDataText(data, GetStringData(@string));
         *(int*)((nint)data + 20) = (int)nFlags;
         *(int*)((nint)data + 24) = (int)nID;
         // With MF_OWNERDRAW (256), the data pointer becomes the item data that is later drawn

@@ -23,7 +23,7 @@ internal unsafe partial class Module1
     {
         int h = *(int*)((nint)menu + 4);
         int* info = stackalloc int[12];
-        FixedBlock text;
+        CString text;
         *(int*)&text = (int)NewArray(256);
         AppendPointer((CPtrArray*)menuHandles, (void*)h);
         for (int i = 0; i < GetMenuItemCount(h); i++)

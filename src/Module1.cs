@@ -873,11 +873,11 @@ internal partial class Module1
 	/// Valid indexes are 0 to count - 1, with the count read at +8. For example, index 3 gives data
 	/// + 12. Out-of-range indexes throw, so the null return is not reached.
 	/// </summary>
-	internal unsafe static FixedBlock* GetStringArrayElement(CStringArray* array, int index)
+	internal unsafe static CString* GetStringArrayElement(CStringArray* array, int index)
 	{
 		if (index >= 0 && index < *(int*)((byte*)array + 8))
 		{
-			return (FixedBlock*)(index * 4 + *(int*)((byte*)array + 4));
+			return (CString*)(index * 4 + *(int*)((byte*)array + 4));
 		}
 		AfxThrowInvalidArgException();
 		return null;
@@ -935,13 +935,13 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void SetDevInfoFields(CDevInfo* devInfo, char* field0, char* field1, char* field2, char* field3, char* field4, char* field5, char* field6)
 	{
-		AssignString((FixedBlock*)((byte*)devInfo + 1724), field0);
-		AssignString((FixedBlock*)((byte*)devInfo + 1728), field1);
-		AssignString((FixedBlock*)((byte*)devInfo + 1732), field2);
-		AssignString((FixedBlock*)((byte*)devInfo + 1736), field3);
-		AssignString((FixedBlock*)((byte*)devInfo + 1740), field4);
-		AssignString((FixedBlock*)((byte*)devInfo + 1744), field5);
-		AssignString((FixedBlock*)((byte*)devInfo + 1748), field6);
+		AssignString((CString*)((byte*)devInfo + 1724), field0);
+		AssignString((CString*)((byte*)devInfo + 1728), field1);
+		AssignString((CString*)((byte*)devInfo + 1732), field2);
+		AssignString((CString*)((byte*)devInfo + 1736), field3);
+		AssignString((CString*)((byte*)devInfo + 1740), field4);
+		AssignString((CString*)((byte*)devInfo + 1744), field5);
+		AssignString((CString*)((byte*)devInfo + 1748), field6);
 	}
 
 	/// <summary>
@@ -1029,9 +1029,9 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool AreStringsEqual(FixedBlock* str1, FixedBlock* str2)
+	internal unsafe static bool AreStringsEqual(CString* str1, CString* str2)
 	{
-		return ((byte)((StringEquals(str1, GetStringData((Base64Encoder*)str2)) != 0) ? 1 : 0) != 0);
+		return ((byte)((StringEquals(str1, GetStringData(str2)) != 0) ? 1 : 0) != 0);
 	}
 
 	internal unsafe static CRuntimeClass* GetDialogPanTiltRuntimeClass()
@@ -1097,12 +1097,12 @@ internal partial class Module1
 	internal unsafe static void DoDataExchangeDevInfo(CDlgDevInfo* dialog, CDataExchange* pDX)
 	{
 		DDX_Control(pDX, 249, (CWnd*)((byte*)dialog + 120));
-		DDX_Text(pDX, 224, (FixedBlock*)((byte*)dialog + 212));
-		DDV_MaxChars(pDX, (FixedBlock*)((byte*)dialog + 212), 20);
-		DDX_Text(pDX, 223, (FixedBlock*)((byte*)dialog + 220));
-		DDV_MaxChars(pDX, (FixedBlock*)((byte*)dialog + 220), 64);
-		DDX_Text(pDX, 225, (FixedBlock*)((byte*)dialog + 224));
-		DDV_MaxChars(pDX, (FixedBlock*)((byte*)dialog + 224), 15);
+		DDX_Text(pDX, 224, (CString*)((byte*)dialog + 212));
+		DDV_MaxChars(pDX, (CString*)((byte*)dialog + 212), 20);
+		DDX_Text(pDX, 223, (CString*)((byte*)dialog + 220));
+		DDV_MaxChars(pDX, (CString*)((byte*)dialog + 220), 64);
+		DDX_Text(pDX, 225, (CString*)((byte*)dialog + 224));
+		DDV_MaxChars(pDX, (CString*)((byte*)dialog + 224), 15);
 	}
 
 	internal unsafe static AFX_MSGMAP* GetDlgDevInfoMessageMap(CDlgDevInfo* dialog)

@@ -125,7 +125,7 @@ namespace Json
         [FieldOffset(0)] internal double real_;
         [FieldOffset(0)] internal sbyte* string_;
         [FieldOffset(0)] internal bool bool_;
-        [FieldOffset(0)] internal std.StringBuffer* map_;
+        [FieldOffset(0)] internal std.map* map_;
         [FieldOffset(8)] internal int bits;
         [FieldOffset(16)] internal sbyte* comments_;
     }

@@ -118,7 +118,7 @@ internal unsafe partial class Module1
     internal static unsafe void ___CxxCallUnwindDelDtor(delegate*<void*, void> destructor, void* block) => destructor(block);
 
     /// <summary>std::string copy (28 bytes: +4 arena text, +20 length).</summary>
-    internal static unsafe void CopyStdString(std.ValueHolder* target, std.ValueHolder* source)
+    internal static unsafe void CopyStdString(std.basic_string* target, std.basic_string* source)
     {
         string s = Arena.Read((char*)*(int*)((byte*)source + 4));
         *(int*)((byte*)target + 4) = (int)Arena.Text(s);
@@ -126,7 +126,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>std::string destruction.</summary>
-    internal static unsafe void DestroyStdString(std.ValueHolder* target)
+    internal static unsafe void DestroyStdString(std.basic_string* target)
     {
         Arena.Free((void*)*(int*)((byte*)target + 4));
         *(int*)((byte*)target + 4) = 0;
@@ -135,7 +135,7 @@ internal unsafe partial class Module1
 
     /// <summary>std::map constructor for the JSON object map: an empty tree whose head node links to
     /// itself.</summary>
-    internal static unsafe std.StringBuffer* ConstructMap(std.StringBuffer* map)
+    internal static unsafe std.map* ConstructMap(std.map* map)
     {
         var head = (std.TreeBase._Node*)Arena.Alloc((uint)sizeof(std.TreeBase._Node));
         head->_Left = head->_Parent = head->_Right = head;

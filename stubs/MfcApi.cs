@@ -165,23 +165,23 @@ internal unsafe partial class Module1
             Host.Print($"DDX_Control: no control {id}");
     }
 
-    internal static unsafe void DDX_Text(CDataExchange* dx, int id, FixedBlock* value)
+    internal static unsafe void DDX_Text(CDataExchange* dx, int id, CString* value)
     {
         dx->m_idLastControl = id;
         var c = Control(dx, id);
         if (c == null) return;
         if (dx->m_bSaveAndValidate != 0) AssignText(value, c.Text);
-        else SendMessageW(c.Handle, 12, 0, GetStringData((Base64Encoder*)value));
+        else SendMessageW(c.Handle, 12, 0, GetStringData(value));
     }
 
-    internal static unsafe void DDV_MaxChars(CDataExchange* dx, FixedBlock* value, int max)
+    internal static unsafe void DDV_MaxChars(CDataExchange* dx, CString* value, int max)
     {
         if (dx->m_bSaveAndValidate == 0)
         {
             if (Control(dx, dx->m_idLastControl) is Wnd c) SendMessageW(c.Handle, 197, (uint)max, 0);
             return;
         }
-        if (Arena.Read(GetStringData((Base64Encoder*)value)).Length <= max) return;
+        if (Arena.Read(GetStringData(value)).Length <= max) return;
         WindowMessageBox($"Enter no more than {max} characters.");
         throw new CUserException();
     }
@@ -189,20 +189,20 @@ internal unsafe partial class Module1
     // ---- CString: 4 bytes holding the arena address of its text ----
     private static readonly char* emptyText = Arena.Text("");
 
-    internal static unsafe char* GetStringData(Base64Encoder* s) => *(int*)s == 0 ? emptyText : (char*)*(int*)s;
+    internal static unsafe char* GetStringData(CString* s) => *(int*)s == 0 ? emptyText : (char*)*(int*)s;
 
-    internal static unsafe void AssignText(FixedBlock* s, string text)
+    internal static unsafe void AssignText(CString* s, string text)
     {
         Arena.Free((void*)*(int*)s);
         *(int*)s = text.Length == 0 ? 0 : (int)Arena.Text(text);
     }
 
-    internal static unsafe void AssignString(FixedBlock* s, char* text) => AssignText(s, Arena.Read(text));
-    internal static unsafe void CopyString(FixedBlock* target, FixedBlock* source) => *(int*)target = *(int*)source == 0 ? 0 : (int)Arena.Text(Arena.Read((char*)*(int*)source));
-    internal static unsafe void DestroyString(FixedBlock* s) => AssignText(s, "");
-    internal static unsafe void AssignString(FixedBlock* target, FixedBlock* source) => AssignText(target, Arena.Read(GetStringData((Base64Encoder*)source)));
-    internal static unsafe int StringEquals(FixedBlock* s, char* text) => Arena.Read(GetStringData((Base64Encoder*)s)) == Arena.Read(text) ? 1 : 0;
-    internal static unsafe int CompareStrings(FixedBlock* s, char* text) => Math.Sign(string.CompareOrdinal(Arena.Read(GetStringData((Base64Encoder*)s)), Arena.Read(text)));
+    internal static unsafe void AssignString(CString* s, char* text) => AssignText(s, Arena.Read(text));
+    internal static unsafe void CopyString(CString* target, CString* source) => *(int*)target = *(int*)source == 0 ? 0 : (int)Arena.Text(Arena.Read((char*)*(int*)source));
+    internal static unsafe void DestroyString(CString* s) => AssignText(s, "");
+    internal static unsafe void AssignString(CString* target, CString* source) => AssignText(target, Arena.Read(GetStringData(source)));
+    internal static unsafe int StringEquals(CString* s, char* text) => Arena.Read(GetStringData(s)) == Arena.Read(text) ? 1 : 0;
+    internal static unsafe int CompareStrings(CString* s, char* text) => Math.Sign(string.CompareOrdinal(Arena.Read(GetStringData(s)), Arena.Read(text)));
 
     // ---- arrays (+4 data, +8 size, +12 capacity) and lists ----
     private static unsafe void SetSize(void* array, int size)

@@ -118,7 +118,6 @@ namespace ATL
 {
     [StructLayout(LayoutKind.Explicit, Size = 8)] internal struct CTime { }
     [StructLayout(LayoutKind.Explicit, Size = 36)] internal struct CImage { }
-    [StructLayout(LayoutKind.Explicit, Size = 4)] internal struct Base64Encoder { }
     internal struct _ATL_SAFE_ALLOCA_IMPL
     {
         [StructLayout(LayoutKind.Explicit, Size = 4)]
@@ -146,5 +145,5 @@ namespace std
     internal struct NodeAllocator { }
     [StructLayout(LayoutKind.Explicit, Size = 4)] internal struct UniqueHandle { }
     /// <summary>The JSON object map (std::map): 32 bytes.</summary>
-    [StructLayout(LayoutKind.Explicit, Size = 32)] internal struct StringBuffer { }
+    [StructLayout(LayoutKind.Explicit, Size = 32)] internal struct map { }
 }

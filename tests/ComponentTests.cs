@@ -30,11 +30,11 @@ public unsafe class ComponentTests
         M.SerializeElementArray(elements, load);
         Assert.Equal(new[] { 1, 2, 3 }, Read(ints));
         Assert.Equal(new[] { 9 }, Read(elements));
-        FixedBlock* a = New<FixedBlock>(), b = New<FixedBlock>();
+        CString* a = New<CString>(), b = New<CString>();
         M.AssignText(a, "abc");
         M.AssignText(b, "abd");
         Assert.True(M.IsStringLessThan(a, b) && !M.IsStringLessThan(b, a) && !M.AreStringsEqual(a, b));
-        FixedBlock.CopyConstruct(b, a);
+        CString.CopyConstruct(b, a);
         Assert.True(M.AreStringsEqual(a, b) && !M.IsStringLessThan(a, b));
     }
 
@@ -184,10 +184,10 @@ public unsafe class ComponentTests
         fields[1] = 77;
         Assert.Equal(77, (int)M.LoadModuleHandle(wrapper));
         fields[1] = 0;
-        M.AssignText((FixedBlock*)(fields + 3), "no-such-module.so");
+        M.AssignText((CString*)(fields + 3), "no-such-module.so");
         Assert.True(M.LoadModuleHandle(wrapper) == null && fields[1] == 0 && fields[2] == 0);
         Win32.Modules.Remove("libm.so.6");
-        M.AssignText((FixedBlock*)(fields + 3), "libm.so.6");
+        M.AssignText((CString*)(fields + 3), "libm.so.6");
         int loaded = (int)M.LoadModuleHandle(wrapper);
         Assert.True(loaded != 0 && fields[2] == 1);
         fields[1] = fields[2] = 0;

@@ -37,7 +37,7 @@ public unsafe class ControlTests
         var bar = Mfc.SetClass(M.@new(400), M.GetMyDockPageBarClass());
         h = M.CreateWindowObject(bar, Win(0, 59419), 0, 0x10000000, 0, 0, 80, 24);
         int* node = (int*)M.@new(12), item = (int*)M.@new(8);
-        M.AssignText((ATL.FixedBlock*)(item + 1), "A");
+        M.AssignText((ATL.CString*)(item + 1), "A");
         node[2] = (int)item;
         Set(bar, 256, Set(bar, 260, (int)node));
         Set(bar, 264, 1);

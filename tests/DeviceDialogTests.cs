@@ -11,7 +11,7 @@ public unsafe class DeviceDialogTests
 
     private static void Do(params string[] command) => Host.Command(command);
     private static int Hwnd(int obj) => *(int*)(obj + 32);
-    private static string Text(int obj, int offset) => Arena.Read(Module1.GetStringData((ATL.Base64Encoder*)(obj + offset)));
+    private static string Text(int obj, int offset) => Arena.Read(Module1.GetStringData((ATL.CString*)(obj + offset)));
 
     [Fact]
     public void DeviceInfoValidatesWifiComboAndPasswordFields()
@@ -45,7 +45,7 @@ public unsafe class DeviceDialogTests
     public void DeviceInfoTextMovesBothWaysAndFailsOnePastItsLimit(int id, int offset, int limit)
     {
         int info = Mfc.Open("CDlgDevInfo");
-        Module1.AssignText((ATL.FixedBlock*)(info + offset), "cam");
+        Module1.AssignText((ATL.CString*)(info + offset), "cam");
         Mfc.UpdateData(info, 0);
         var edit = Win32.Get(Module1.GetDialogItem((CWnd*)info, id)->m_hWnd);
         Assert.Equal(("cam", limit), (edit.Text, edit.Limit));

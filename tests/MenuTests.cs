@@ -78,7 +78,7 @@ public unsafe class MenuTests
         var menu = (BCMenu*)Module1.@new((uint)sizeof(BCMenu));
         int h = ((CMenu*)menu)->m_hMenu = Menus.Create();
         Menus.Table[h].AddRange(new[] { new MenuItem(), new MenuItem() });
-        var text = (ATL.FixedBlock*)Module1.@new(4);
+        var text = (ATL.CString*)Module1.@new(4);
         var drawn = Module1.ModifyMenuItemWithData(menu, 0, 0x500, 601, text);
         var plain = Module1.ModifyMenuItemWithData(menu, 1, 0x400, 602, text);
         Assert.Equal(((int)drawn, 0), (Menus.Table[h][0].Data, Menus.Table[h][1].Data));

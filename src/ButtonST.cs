@@ -11,10 +11,10 @@ internal unsafe partial class Module1
     internal static AFX_MSGMAP* GetButtonSTThisMessageMap() => buttonSTMap != null ? buttonSTMap : buttonSTMap = Mfc.Map(null,
         new Entry(Mfc.WM_REFLECT_BASE + 273, 0, 0, 0, AfxSig.b_v, (delegate*<CButtonST*, int>)&OnButtonClicked),
         new Entry(Mfc.WM_REFLECT_BASE + 0x135, AfxSig.hbr_D_u, (delegate*<CButtonST*, CDC*, uint, HBRUSH__*>)&GetBackgroundBrush),
-        new Entry(135, AfxSig.b_v, (delegate*<CButtonST*, uint>)&GetButtonStyleFlags),
+        new Entry(135, AfxSig.b_v, (delegate*<CButtonST*, uint>)&OnGetDlgCode),
         new Entry(0x15, AfxSig.v_v, (delegate*<CButtonST*, void>)&InitColors),
-        new Entry(241, AfxSig.l_wl, (delegate*<CButtonST*, uint, int, int>)&SetHoverState),
-        new Entry(240, AfxSig.l_wl, (delegate*<CButtonST*, uint, int, int>)&GetHoverState),
+        new Entry(241, AfxSig.l_wl, (delegate*<CButtonST*, uint, int, int>)&OnSetCheck),
+        new Entry(240, AfxSig.l_wl, (delegate*<CButtonST*, uint, int, int>)&OnGetCheck),
         new Entry(0x120, AfxSig.l_u_u_M, (delegate*<CButtonST*, uint, uint, CMenu*, int>)&HandleMenuChar),
         new Entry(10, AfxSig.v_i, (delegate*<CButtonST*, int, void>)&HandleEnableChange),
         new Entry(8, AfxSig.v_W, (delegate*<CButtonST*, CWnd*, void>)&OnSetFocusReset),
@@ -27,7 +27,7 @@ internal unsafe partial class Module1
     /// BM_SETCHECK before its owner's handler runs.</summary>
     internal static int OnButtonClicked(CButtonST* button)
     {
-        if (button->m_bIsFlat != 0) SendMessageW(button->m_hWnd, 241, button->m_bHover != 0 ? 0u : 1u, 0);
+        if (button->m_bIsCheckBox != 0) SendMessageW(button->m_hWnd, 241, button->m_nCheck != 0 ? 0u : 1u, 0);
         return 0;
     }
 

@@ -53,7 +53,7 @@ internal unsafe partial class Module1 {
         typeStyle = style & 0x0000001F;
         button->m_nTypeStyle = typeStyle;
         if ((style & 2) != 0) {
-            button->m_bIsFlat = 1;
+            button->m_bIsCheckBox = 1;
         }
         // A type of 1 is recorded as the default flag and stored as type 0. For example, a style
         // of 0x0001 leaves m_bIsDefault = 1 and m_nTypeStyle = 0.
@@ -66,7 +66,7 @@ internal unsafe partial class Module1 {
         return;
     }
         
-    internal unsafe static uint GetButtonStyleFlags(CButtonST* button) {
+    internal unsafe static uint OnGetDlgCode(CButtonST* button) {
         uint style;
         style = (uint)CallDefaultWndProc((CWnd*)button);
         // Adds 16 for a default button and 32 otherwise to whatever CallDefaultWndProc returns. For
@@ -94,26 +94,26 @@ internal unsafe partial class Module1 {
         InvalidateRect(button->m_hWnd, null, 1);
     }
 
-    internal unsafe static int SetHoverState(CButtonST* button, uint wParam, int lParam) {
+    internal unsafe static int OnSetCheck(CButtonST* button, uint wParam, int lParam) {
         // Unsigned wrap makes this true only for wParam 1 or 2. A wParam of 0 becomes 0xFFFFFFFF
-        // and takes the else branch. Hover is tracked only for flat buttons.
+        // and takes the else branch. The check is kept only for check boxes.
         if (wParam - 1U < 2) {
-            if (button->m_bIsFlat != 0) {
-                button->m_bHover = 1;
+            if (button->m_bIsCheckBox != 0) {
+                button->m_nCheck = 1;
                 InvalidateRect(button->m_hWnd, null, 1);
             }
         }
         else {
-            if (button->m_bIsFlat != 0) {
-                button->m_bHover = 0;
+            if (button->m_bIsCheckBox != 0) {
+                button->m_nCheck = 0;
                 InvalidateRect(button->m_hWnd, null, 1);
             }
         }
         return 0;
     }
 
-    internal unsafe static int GetHoverState(CButtonST* button, uint wParam, int lParam) {
-        return button->m_bHover;
+    internal unsafe static int OnGetCheck(CButtonST* button, uint wParam, int lParam) {
+        return button->m_nCheck;
     }
 
     internal unsafe static int HandleMenuChar(CButtonST* button, uint nChar, uint nFlags, CMenu* pMenu) {

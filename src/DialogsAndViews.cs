@@ -9,23 +9,23 @@ internal partial class Module1
     {
         CVideo* videoPtr;
         CVideo* v = (CVideo*)@new(192u);
-        bool useState = false;
+        bool constructed = false;
         try
         {
             if (v != null)
             {
                 videoPtr = ConstructVideo(v);
-                useState = true;
+                constructed = true;
             }
             else
             {
                 videoPtr = null;
-                useState = true;
+                constructed = true;
             }
         }
         finally
         {
-            if (!useState)
+            if (!constructed)
                 ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteMemory), (void*)(nint)v);
         }
         *(int*)((nint)b + 400L) = (int)videoPtr;
@@ -148,8 +148,8 @@ internal partial class Module1
     {
         if (*(int*)((nint)pMsg + 4L) == 256)
         {
-            uint num = (uint)(*(int*)((nint)pMsg + 8L));
-            if (num == 27u || num == 13u)
+            uint key = (uint)(*(int*)((nint)pMsg + 8L));
+            if (key == 27u || key == 13u)
             {
                 return 1;
             }
@@ -254,8 +254,8 @@ internal partial class Module1
     {
         if (*(int*)((nint)pMsg + 4L) == 256)
         {
-            uint num = (uint)(*(int*)((nint)pMsg + 8L));
-            if (num == 27u || num == 13u)
+            uint key = (uint)(*(int*)((nint)pMsg + 8L));
+            if (key == 27u || key == 13u)
             {
                 return 1;
             }
@@ -308,7 +308,7 @@ internal partial class Module1
         return GetRemoteSettingsThisMessageMap();
     }
 
-    internal static unsafe int GetComboBoxItemIndex(CComboBox* b, uint nIndex)
+    internal static unsafe int DeleteComboItem(CComboBox* b, uint nIndex)
     {
         return SendMessageW(*(int*)((nint)b + 32L), 324u, nIndex, 0);
     }
@@ -336,13 +336,13 @@ internal partial class Module1
     {
         if (*(int*)((nint)pMsg + 4L) == 256)
         {
-            uint num = (uint)(*(int*)((nint)pMsg + 8L));
-            if (num == 13u)
+            uint key = (uint)(*(int*)((nint)pMsg + 8L));
+            if (key == 13u)
             {
                 SubmitSysLogin(b);
                 return 1;
             }
-            if (num == 27u)
+            if (key == 27u)
             {
                 return 1;
             }
@@ -469,23 +469,23 @@ internal partial class Module1
     {
         CVideo* videoPtr;
         CVideo* v = (CVideo*)@new(192u);
-        bool useState = false;
+        bool constructed = false;
         try
         {
             if (v != null)
             {
                 videoPtr = ConstructVideo(v);
-                useState = true;
+                constructed = true;
             }
             else
             {
                 videoPtr = null;
-                useState = true;
+                constructed = true;
             }
         }
         finally
         {
-            if (!useState)
+            if (!constructed)
                 ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteMemory), (void*)(nint)v);
         }
         *(int*)((nint)b + 196L) = (int)videoPtr;
@@ -503,11 +503,11 @@ internal partial class Module1
             *(int*)((nint)b + 748L) = 0;
             *(int*)((nint)b + 756L) = 0;
             *(int*)((nint)b + 752L) = 0;
-            uint num = (uint)(*(int*)((nint)b + 200L));
+            uint playback = (uint)(*(int*)((nint)b + 200L));
             // A playback handle of 0 means none was created, so the stop calls are skipped.
-            if (num != 0)
+            if (playback != 0)
             {
-                apiStopPlayback(num);
+                apiStopPlayback(playback);
                 apiStopAudioPlayback(*(int*)((nint)b + 200L));
             }
         }
@@ -527,10 +527,10 @@ internal partial class Module1
 
     internal static unsafe void SwitchVideoPlayControls(CDlgVideoPlay* b)
     {
-        uint num = (uint)(*(int*)((nint)b + 200L));
-        if (num != 0)
+        uint playback = (uint)(*(int*)((nint)b + 200L));
+        if (playback != 0)
         {
-            apiStopPlayback(num);
+            apiStopPlayback(playback);
             apiStopAudioPlayback(*(int*)((nint)b + 200L));
         }
         CWnd* ctrl = GetDialogItem((CWnd*)b, 1112);
@@ -562,13 +562,13 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void NotifySliderScroll(CNiceSliderCtrl* b, int nTBCode)
     {
-        int hedit = *(int*)((nint)b + 32L);
-        CWnd* ctrl = WndFromHandle(GetParent(hedit));
-        if (ctrl != null)
+        int sliderHwnd = *(int*)((nint)b + 32L);
+        CWnd* parent = WndFromHandle(GetParent(sliderHwnd));
+        if (parent != null)
         {
-            int parentHwnd = *(int*)((nint)ctrl + 32L);
-            uint wParam = unchecked((uint)((SendMessageW(hedit, 1024u, 0u, 0) << 16) | nTBCode));
-            PostMessageW(parentHwnd, 276u, wParam, hedit);
+            int parentHwnd = *(int*)((nint)parent + 32L);
+            uint wParam = unchecked((uint)((SendMessageW(sliderHwnd, 1024u, 0u, 0) << 16) | nTBCode));
+            PostMessageW(parentHwnd, 276u, wParam, sliderHwnd);
         }
     }
 
@@ -583,8 +583,8 @@ internal partial class Module1
     internal static unsafe void EnterFullScreenMode(CFullScreenHandler* b, CFrameWnd* pFrame)
     {
         int top = *(int*)((nint)b + 4L);
-        int num = *(int*)b;
-        SetWndPos((CWnd*)pFrame, 0, num, top, *(int*)((nint)b + 8L) - num, *(int*)((nint)b + 12L) - top, 64u);
+        int left = *(int*)b;
+        SetWndPos((CWnd*)pFrame, 0, left, top, *(int*)((nint)b + 8L) - left, *(int*)((nint)b + 12L) - top, 64u);
         SetRectEmpty((tagRECT*)b);
     }
 
@@ -600,24 +600,24 @@ internal partial class Module1
     internal static unsafe CObject* CreateMainFrame()
     {
         CMainFrame* v = (CMainFrame*)@new(22432u);
-        bool useState = false;
+        bool constructed = false;
         CMainFrame* result;
         try
         {
             if (v != null)
             {
                 result = ConstructMainFrame(v);
-                useState = true;
+                constructed = true;
             }
             else
             {
                 result = null;
-                useState = true;
+                constructed = true;
             }
         }
         finally
         {
-            if (!useState)
+            if (!constructed)
                 ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteMemory), (void*)(nint)v);
         }
         return (CObject*)result;
@@ -702,24 +702,24 @@ internal partial class Module1
     internal static unsafe CObject* CreateLiveView()
     {
         CP2PCamLiveForPCView* v = (CP2PCamLiveForPCView*)@new(2396u);
-        bool useState = false;
+        bool constructed = false;
         CP2PCamLiveForPCView* result;
         try
         {
             if (v != null)
             {
                 result = ConstructLiveView(v);
-                useState = true;
+                constructed = true;
             }
             else
             {
                 result = null;
-                useState = true;
+                constructed = true;
             }
         }
         finally
         {
-            if (!useState)
+            if (!constructed)
                 ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteMemory), (void*)(nint)v);
         }
         return (CObject*)result;
@@ -773,10 +773,10 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void OnLiveViewTimer(CP2PCamLiveForPCView* b, uint nIDEvent)
     {
-        uint num = (uint)(*(int*)((nint)b + 2384L));
-        if (num == nIDEvent)
+        uint timerId = (uint)(*(int*)((nint)b + 2384L));
+        if (timerId == nIDEvent)
         {
-            KillTimer(*(int*)((nint)b + 32L), num);
+            KillTimer(*(int*)((nint)b + 32L), timerId);
             *(int*)((nint)b + 2384L) = 0;
             HandleLiveViewTimeout(b);
         }

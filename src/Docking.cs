@@ -17,9 +17,9 @@ internal unsafe partial class Module1
 
     internal static AFX_MSGMAP* GetSizingBarThisMessageMap() => sizingBarMap != null ? sizingBarMap : sizingBarMap = Mfc.Map(null,
         new Entry(1, AfxSig.i_CREATE, (delegate*<CSizingControlBar*, tagCREATESTRUCTW*, int>)&OnSizingBarCreate),
-        new Entry(12, AfxSig.l_wl, (delegate*<CSizingControlBar*, uint, int, int>)&OnSizingBarNotify),
+        new Entry(12, AfxSig.l_wl, (delegate*<CSizingControlBar*, uint, int, int>)&OnSizingBarSetText),
         new Entry(70, AfxSig.v_POS, (delegate*<CSizingControlBar*, tagWINDOWPOS*, void>)&OnSizingBarWindowPosChanging),
-        new Entry(26, AfxSig.v_u_sz, (delegate*<CSizingControlBar*, uint, char*, void>)&LoadSizingBarState),
+        new Entry(26, AfxSig.v_u_sz, (delegate*<CSizingControlBar*, uint, char*, void>)&OnSizingBarSettingChange),
         new Entry(5, AfxSig.v_u_i_i, (delegate*<CSizingControlBar*, uint, int, int, void>)&OnSizingBarSize));
 
     internal static AFX_MSGMAP* GetDockPageBarThisMessageMap() => dockPageBarMap != null ? dockPageBarMap : dockPageBarMap = Mfc.Map(&GetSizingBarThisMessageMap,

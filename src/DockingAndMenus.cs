@@ -427,7 +427,7 @@ internal partial class Module1
             SendMessageW(*(int*)((nint)bar + 32), 133, 0, 0);
         }
     }
-    internal static unsafe int IsCloseLikeCommand(CDockPageBar* bar)
+    internal static unsafe int IsPageBarDocked(CDockPageBar* bar)
     {
         uint dockBarId = (uint)(*(int*)((nint)bar + 240));
         switch (dockBarId)
@@ -508,7 +508,7 @@ internal partial class Module1
         SystemParametersInfoW(38, 0, (void*)dragFullField, 0);
         return 0;
     }
-    internal static unsafe int OnSizingBarNotify(CSizingControlBar* bar, uint wParam, int lParam)
+    internal static unsafe int OnSizingBarSetText(CSizingControlBar* bar, uint wParam, int lParam)
     {
         int result = CallDefaultWndProc((CWnd*)bar);
         uint dockBarId = (uint)(*(int*)((nint)bar + 240));
@@ -599,7 +599,7 @@ internal partial class Module1
         *(int*)((nint)lpwndpos + 24) = *(int*)((nint)lpwndpos + 24) | 32;
         ControlBarOnWindowPosChanging((CControlBar*)bar, lpwndpos);
         // The parent's id is cached at +240 after the base handler runs. IsFloatingStyle,
-        // IsHorizontalDockStyle, IsDockedVertically and OnSizingBarNotify all read that cache.
+        // IsHorizontalDockStyle, IsDockedVertically and OnSizingBarSetText all read that cache.
         int dockBarId = GetWndCtrlId(WndFromHandle(GetParent(*(int*)((nint)bar + 32))));
         *(int*)((nint)bar + 240) = dockBarId;
         switch (dockBarId)
@@ -620,7 +620,7 @@ internal partial class Module1
     internal static unsafe void OnSizingBarDraw(CSizingControlBar* bar, CDC* pDC, CRect rcClient)
     {
     }
-    internal static unsafe void LoadSizingBarState(CSizingControlBar* bar, uint uFlags, char* lpszSection)
+    internal static unsafe void OnSizingBarSettingChange(CSizingControlBar* bar, uint uFlags, char* lpszSection)
     {
         WndOnSettingChange((CWnd*)bar, uFlags, lpszSection);
         CSizingControlBar* dragFullField = (CSizingControlBar*)((nint)bar + 236);

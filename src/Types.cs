@@ -72,10 +72,10 @@ internal unsafe struct CButtonST
     [FieldOffset(120)] internal uint m_crFore2;
     [FieldOffset(124)] internal uint m_crBack3;
     [FieldOffset(128)] internal uint m_crFore3;
-    [FieldOffset(132)] internal int m_bIsFlat;
+    [FieldOffset(132)] internal int m_bIsCheckBox;
     [FieldOffset(136)] internal CDC m_MaskDC;
     [FieldOffset(152)] internal CGdiObject m_bitmapMask;
-    [FieldOffset(424)] internal int m_bHover;
+    [FieldOffset(424)] internal int m_nCheck;
 }
 
 [StructLayout(LayoutKind.Explicit, Size = 24)]

@@ -134,7 +134,7 @@ public unsafe class ControlTests
             pos[6] = 64;
             Host.Send(h, 70, (uint)Set(mini, 228, 0), (int)pos);
             Host.Send(h, 12, 0, (int)Arena.Text("T"));
-            return $"{M.IsFloatingStyle(bar)}{M.IsHorizontalDockStyle(bar)}{M.IsCloseLikeCommand((CDockPageBar*)bar)}{I(bar, 228)} {I(mini, 228)} {pos[6]} "
+            return $"{M.IsFloatingStyle(bar)}{M.IsHorizontalDockStyle(bar)}{M.IsPageBarDocked((CDockPageBar*)bar)}{I(bar, 228)} {I(mini, 228)} {pos[6]} "
                 + $"{Set(bar, 156, 10) - 10 + M.IsDockedVertically(bar)}{Set(bar, 156, 0) + M.IsDockedVertically(bar)}";
         }));
         Assert.Equal("T", Win32.Get(dockBar).Text);

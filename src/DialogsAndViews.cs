@@ -26,7 +26,7 @@ internal partial class Module1
         finally
         {
             if (!constructed)
-                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteMemory), (void*)(nint)v);
+                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteMemory), v);
         }
         *(int*)((nint)b + 400L) = (int)videoPtr;
         CreateVideoWindow(videoPtr, 300, 10, 300, 300, (CWnd*)b);
@@ -128,7 +128,7 @@ internal partial class Module1
     {
         if (nIDEvent == 100u)
         {
-            *(int*)((nint)b + 124L) = *(int*)((nint)b + 124L) + -1;
+            *(int*)((nint)b + 124L) = *(int*)((nint)b + 124L) - 1;
             if (*(int*)((nint)b + 124L) == 0 || *(byte*)((nint)b + 164L) != 0)
                 PostMessageW(*(int*)((nint)b + 32L), 16u, 0u, 0);
         }
@@ -164,7 +164,7 @@ internal partial class Module1
 
     internal static unsafe void ExchangeLanSearchControls(CDlgLanSearch* b, CDataExchange* pDX)
     {
-        DDX_Control(pDX, (int)32123u, (CWnd*)((byte*)b + 116L));
+        DDX_Control(pDX, 32123, (CWnd*)((byte*)b + 116L));
     }
 
     internal static unsafe AFX_MSGMAP* GetLanSearchMessageMap(CDlgLanSearch* b)
@@ -181,14 +181,14 @@ internal partial class Module1
     {
         // Bound controls sit 84 bytes apart, one control object each. The offsets must match the
         // class layout, not the control ID order.
-        DDX_Control(pDX, (int)32126u, (CWnd*)((byte*)b + 116L));
-        DDX_Control(pDX, (int)1103u, (CWnd*)((byte*)b + 200L));
-        DDX_Control(pDX, (int)1105u, (CWnd*)((byte*)b + 284L));
-        DDX_Control(pDX, (int)1107u, (CWnd*)((byte*)b + 368L));
-        DDX_Control(pDX, (int)1111u, (CWnd*)((byte*)b + 452L));
-        DDX_Control(pDX, (int)1208u, (CWnd*)((byte*)b + 536L));
-        DDX_Control(pDX, (int)1210u, (CWnd*)((byte*)b + 620L));
-        DDX_Control(pDX, (int)1212u, (CWnd*)((byte*)b + 704L));
+        DDX_Control(pDX, 32126, (CWnd*)((byte*)b + 116L));
+        DDX_Control(pDX, 1103, (CWnd*)((byte*)b + 200L));
+        DDX_Control(pDX, 1105, (CWnd*)((byte*)b + 284L));
+        DDX_Control(pDX, 1107, (CWnd*)((byte*)b + 368L));
+        DDX_Control(pDX, 1111, (CWnd*)((byte*)b + 452L));
+        DDX_Control(pDX, 1208, (CWnd*)((byte*)b + 536L));
+        DDX_Control(pDX, 1210, (CWnd*)((byte*)b + 620L));
+        DDX_Control(pDX, 1212, (CWnd*)((byte*)b + 704L));
     }
 
     internal static unsafe AFX_MSGMAP* GetListEventMessageMap(CDlgListEvent* b)
@@ -281,7 +281,7 @@ internal partial class Module1
 
     internal static unsafe void ExchangeRemoteInfoControls(CDlgRemoteInfo* b, CDataExchange* pDX)
     {
-        DDX_Control(pDX, (int)249u, (CWnd*)((byte*)b + 120L));
+        DDX_Control(pDX, 249, (CWnd*)((byte*)b + 120L));
     }
 
     internal static unsafe void DestroyRemoteInfoDialog(CDlgRemoteInfo* b)
@@ -296,11 +296,11 @@ internal partial class Module1
 
     internal static unsafe void ExchangeRemoteSettingsControls(CDlgRemoteSettings* b, CDataExchange* pDX)
     {
-        DDX_Control(pDX, (int)32122u, (CWnd*)((byte*)b + 120L));
-        DDX_Control(pDX, (int)32106u, (CWnd*)((byte*)b + 204L));
-        DDX_Control(pDX, (int)32108u, (CWnd*)((byte*)b + 288L));
-        DDX_Control(pDX, (int)32110u, (CWnd*)((byte*)b + 372L));
-        DDX_Control(pDX, (int)32112u, (CWnd*)((byte*)b + 456L));
+        DDX_Control(pDX, 32122, (CWnd*)((byte*)b + 120L));
+        DDX_Control(pDX, 32106, (CWnd*)((byte*)b + 204L));
+        DDX_Control(pDX, 32108, (CWnd*)((byte*)b + 288L));
+        DDX_Control(pDX, 32110, (CWnd*)((byte*)b + 372L));
+        DDX_Control(pDX, 32112, (CWnd*)((byte*)b + 456L));
     }
 
     internal static unsafe AFX_MSGMAP* GetRemoteSettingsMessageMap(CDlgRemoteSettings* b)
@@ -366,18 +366,18 @@ internal partial class Module1
 
     internal static unsafe void ExchangeSysSettingsControls(CDlgSysSettings* b, CDataExchange* pDX)
     {
-        DDX_Control(pDX, (int)1188u, (CWnd*)((byte*)b + 120L));
-        DDX_Control(pDX, (int)1146u, (CWnd*)((byte*)b + 204L));
-        DDX_Control(pDX, (int)1149u, (CWnd*)((byte*)b + 288L));
+        DDX_Control(pDX, 1188, (CWnd*)((byte*)b + 120L));
+        DDX_Control(pDX, 1146, (CWnd*)((byte*)b + 204L));
+        DDX_Control(pDX, 1149, (CWnd*)((byte*)b + 288L));
         // ID 1123 sits at +708, after the IDs bound at +372..+624, so offsets and IDs do not run
         // in the same order.
-        DDX_Control(pDX, (int)1123u, (CWnd*)((byte*)b + 708L));
-        DDX_Control(pDX, (int)1131u, (CWnd*)((byte*)b + 792L));
-        DDX_Control(pDX, (int)1261u, (CWnd*)((byte*)b + 876L));
-        DDX_Control(pDX, (int)1189u, (CWnd*)((byte*)b + 372L));
-        DDX_Control(pDX, (int)1201u, (CWnd*)((byte*)b + 456L));
-        DDX_Control(pDX, (int)1273u, (CWnd*)((byte*)b + 540L));
-        DDX_Control(pDX, (int)1276u, (CWnd*)((byte*)b + 624L));
+        DDX_Control(pDX, 1123, (CWnd*)((byte*)b + 708L));
+        DDX_Control(pDX, 1131, (CWnd*)((byte*)b + 792L));
+        DDX_Control(pDX, 1261, (CWnd*)((byte*)b + 876L));
+        DDX_Control(pDX, 1189, (CWnd*)((byte*)b + 372L));
+        DDX_Control(pDX, 1201, (CWnd*)((byte*)b + 456L));
+        DDX_Control(pDX, 1273, (CWnd*)((byte*)b + 540L));
+        DDX_Control(pDX, 1276, (CWnd*)((byte*)b + 624L));
     }
 
     internal static unsafe AFX_MSGMAP* GetSysSettingsMessageMap(CDlgSysSettings* b)
@@ -486,7 +486,7 @@ internal partial class Module1
         finally
         {
             if (!constructed)
-                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteMemory), (void*)(nint)v);
+                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteMemory), v);
         }
         *(int*)((nint)b + 196L) = (int)videoPtr;
         CreateVideoWindow(videoPtr, 300, 10, 300, 300, (CWnd*)b);
@@ -618,7 +618,7 @@ internal partial class Module1
         finally
         {
             if (!constructed)
-                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteMemory), (void*)(nint)v);
+                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteMemory), v);
         }
         return (CObject*)result;
     }
@@ -720,7 +720,7 @@ internal partial class Module1
         finally
         {
             if (!constructed)
-                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteMemory), (void*)(nint)v);
+                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteMemory), v);
         }
         return (CObject*)result;
     }
@@ -790,7 +790,7 @@ internal partial class Module1
 
     internal static unsafe void ExchangePanelInternetData(CPanelInternetDev* b, CDataExchange* pDX)
     {
-        DDX_Control(pDX, (int)156u, (CWnd*)((byte*)b + 116L));
+        DDX_Control(pDX, 156, (CWnd*)((byte*)b + 116L));
     }
 
     internal static unsafe AFX_MSGMAP* GetPanelInternetMessageMap(CPanelInternetDev* b)
@@ -854,7 +854,7 @@ internal partial class Module1
 
     internal static unsafe void ExchangePanelLocalData(CPanelLocalDev* b, CDataExchange* pDX)
     {
-        DDX_Control(pDX, (int)156u, (CWnd*)((byte*)b + 116L));
+        DDX_Control(pDX, 156, (CWnd*)((byte*)b + 116L));
     }
 
     internal static unsafe AFX_MSGMAP* GetPanelLocalMessageMap(CPanelLocalDev* b)
@@ -902,7 +902,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsStringLessThan(CString* str1, CString* str2)
     {
-        return (CompareStrings(str1, GetStringData(str2)) < 0) ? true : false;
+        return CompareStrings(str1, GetStringData(str2)) < 0;
     }
 
     /// <summary>
@@ -938,7 +938,7 @@ internal partial class Module1
     {
         if (nIDEvent == 5566)
         {
-            InvalidateRect(*(int*)((nint)b + 32L), default(tagRECT*), 0);
+            InvalidateRect(*(int*)((nint)b + 32L), null, 0);
             UpdateWindow(*(int*)((nint)b + 32L));
         }
         CallDefaultWndProc((CWnd*)b);

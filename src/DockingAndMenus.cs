@@ -107,21 +107,21 @@ internal partial class Module1
         *(short*)((nint)manager + 56) = nWndNoFullScrn;
         if (nWndNoFullScrn == -1)
         {
-            switch (*(int*)((nint)manager + 8) - 1)
+            switch ((CVideoWndMgr.ENUM_MODE)(*(int*)((nint)manager + 8)))
             {
-                case 0:
+                case CVideoWndMgr.ENUM_MODE.MODE_1x1:
                     LayoutMode1x1(manager);
                     break;
-                case 3:
+                case CVideoWndMgr.ENUM_MODE.MODE_4x4:
                     LayoutMode4x4(manager);
                     break;
-                case 5:
+                case CVideoWndMgr.ENUM_MODE.MODE_6x6:
                     LayoutMode6x6(manager);
                     break;
-                case 8:
+                case CVideoWndMgr.ENUM_MODE.MODE_9x9:
                     LayoutMode9x9(manager);
                     break;
-                case 15:
+                case CVideoWndMgr.ENUM_MODE.MODE_16x16:
                     LayoutMode16x16(manager);
                     break;
             }

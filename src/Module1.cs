@@ -17,15 +17,15 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsProcessDetaching()
 	{
-		if ((byte)((__native_dllmain_reason != uint.MaxValue) ? 1 : 0) == 0)
+		if (__native_dllmain_reason == uint.MaxValue)
 		{
 			return true;
 		}
-		if ((byte)((__native_vcclrit_reason != uint.MaxValue) ? 1 : 0) != 0)
+		if (__native_vcclrit_reason != uint.MaxValue)
 		{
 			return true;
 		}
-		return ((byte)((__native_dllmain_reason == 1) ? 1 : 0) == 0) && ((byte)((__native_dllmain_reason == 0) ? 1 : 0) == 0);
+		return __native_dllmain_reason != 1 && __native_dllmain_reason != 0;
 	}
 
 	internal unsafe static int PinCookie(void* cookie)
@@ -37,9 +37,9 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsStartupInProgress()
 	{
-		// The native start-up state is checked only on the process branch, because && binds
-		// tighter than ||. Domain initialization alone is enough to return true.
-		return ((byte)(((((byte)(NeedsDomainInitialization() ? 1 : 0) != 0) && ((byte)((!domainInitialized) ? 1 : 0) != 0)) || ((((byte)(NeedsProcessInitialization() ? 1 : 0) != 0) && ((byte)((!processInitialized) ? 1 : 0) != 0)) && (__native_startup_state == __enative_startup_state.__uninitialized))) ? 1 : 0) != 0);
+		// The native start-up state is checked only on the process branch. Domain initialization
+		// alone is enough to return true.
+		return (NeedsDomainInitialization() && !domainInitialized) || (NeedsProcessInitialization() && !processInitialized && __native_startup_state == __enative_startup_state.__uninitialized);
 	}
 
 	internal unsafe static void ResetAppExitFlag()
@@ -269,7 +269,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool HasLockObject()
 	{
-		return ((byte)((GetLockObject() != null) ? 1 : 0) != 0);
+		return GetLockObject() != null;
 	}
 
 	/// <summary>
@@ -345,9 +345,8 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static int _initatexit_m()
 	{
-		bool flag = true;
 		int result = 0;
-		if (InitializeLockIfNeeded() == flag)
+		if (InitializeLockIfNeeded())
 		{
 			IntPtr intPtr = Marshal.AllocHGlobal(128);
 			onExitBegin = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
@@ -364,8 +363,7 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static int _initatexit_app_domain()
 	{
-		bool flag = true;
-		if (InitializeLockIfNeeded() == flag)
+		if (InitializeLockIfNeeded())
 		{
 			IntPtr intPtr = Marshal.AllocHGlobal(128);
 			__onexitbegin_app_domain = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
@@ -1031,7 +1029,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool AreStringsEqual(CString* str1, CString* str2)
 	{
-		return ((byte)((StringEquals(str1, GetStringData(str2)) != 0) ? 1 : 0) != 0);
+		return StringEquals(str1, GetStringData(str2)) != 0;
 	}
 
 	internal unsafe static CRuntimeClass* GetDialogPanTiltRuntimeClass()

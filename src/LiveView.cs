@@ -139,8 +139,18 @@ internal unsafe partial class Module1
                 if ((GetWindowLongW(child, -16) & 0x10000000) != 0) ShowWindowByHandle((uint)child, 0);
                 continue;
             }
-            if (alone) (x, y, span) = (0, 0, cols);
-            else if (count == 6) (x, y, span) = i == 0 ? (0, 0, 2) : i < 3 ? (2, i - 1, 1) : (i - 3, 2, 1);
+            if (alone)
+            {
+                x = 0;
+                y = 0;
+                span = cols;
+            }
+            else if (count == 6)
+            {
+                x = i == 0 ? 0 : i < 3 ? 2 : i - 3;
+                y = i == 0 ? 0 : i < 3 ? i - 1 : 2;
+                span = i == 0 ? 2 : 1;
+            }
             var cell = (CRect*)(v + 2408);
             SetRect((tagRECT*)cell, x * w / cols, y * h / cols, (x + span) * w / cols, (y + span) * h / cols);
             CRect video = *cell;
@@ -159,8 +169,11 @@ internal unsafe partial class Module1
         if (videoPen->m_hObject == 0) AttachPen(videoPen, 0, 1, 0x808080);
         SelectObject((HDC__*)dc->m_hDC, (void*)videoPen->m_hObject);
         for (int i = 0; i < 16; i++)
-            if (VideoWndAt(manager, i) is var v && v != null && *(int*)((byte*)v + 8) != 0)
+        {
+            CVideoWnd* v = VideoWndAt(manager, i);
+            if (v != null && *(int*)((byte*)v + 8) != 0)
                 FillRegionWithBrush(dc, (CRgn*)((byte*)v + 2376), videoBrush);
+        }
     }
 
     /// <summary>The number of the shown window under the point (view client coordinates), or -1.</summary>
@@ -181,7 +194,10 @@ internal unsafe partial class Module1
     internal static void HandleLiveViewTimeout(CP2PCamLiveForPCView* view)
     {
         for (int i = 0; i < 16; i++)
-            if (VideoWndAt((CVideoWndMgr*)((byte*)view + 96), i) is var v && v != null) RefreshVideoWnd(v);
+        {
+            CVideoWnd* v = VideoWndAt((CVideoWndMgr*)((byte*)view + 96), i);
+            if (v != null) RefreshVideoWnd(v);
+        }
     }
 
     /// <summary>Invalidates the window's cell in the view that paints it.</summary>

@@ -28,7 +28,7 @@ internal unsafe partial class Module1
         AppendPointer((CPtrArray*)menuHandles, (void*)h);
         for (int i = 0; i < GetMenuItemCount(h); i++)
         {
-            (info[0], info[1], info[9], info[10]) = (48, 0x147, *(int*)&text, 128);
+            info[0] = 48; info[1] = 0x147; info[9] = *(int*)&text; info[10] = 128;
             GetMenuItemInfoW(h, (uint)i, 1, info);
             int sub = info[5];
             AppendPointer((CPtrArray*)((byte*)owner + 8), ModifyMenuItemWithData(menu, (uint)i, (uint)(info[2] | info[3] | (sub != 0 ? 0x510 : 0x500)), (uint)(sub != 0 ? sub : info[4]), &text));
@@ -153,7 +153,7 @@ internal unsafe partial class Module1
     {
         Resources.Add(1, 4, 600, System.Text.Encoding.Unicode.GetBytes("\0\0\u0090&Menu\0\0\u0258&Open\0\u0800\0\0\u0080\u0259E&xit\0"));
         var b = new byte[224];
-        (b[0], b[4], b[8], b[12], b[14]) = (40, 16, 15, 1, 4);
+        b[0] = 40; b[4] = 16; b[8] = 15; b[12] = 1; b[14] = 4;
         Resources.Add(1, 2, 601, b);
     }
 }

@@ -18,7 +18,7 @@ public unsafe class ComponentTests
     private static int[] Read(void* array) => Enumerable.Range(0, ((int*)array)[2]).Select(i => ((int*)((int*)array)[1])[i]).ToArray();
 
     [Fact]
-    public void Job16_ArraysRoundTripThroughArchive()
+    public void ArraysRoundTripThroughArchive()
     {
         var store = M.NewArchive(false);
         M.SerializeIntArray((IntArray*)Ints(New<IntArray>(), 1, 2, 3), store);
@@ -82,7 +82,7 @@ public unsafe class ComponentTests
     }
 
     [Fact]
-    public void Job17_RegionDifferenceFilledWithBrush()
+    public void RegionDifferenceFilledWithBrush()
     {
         var dc = New<CDC>();
         M.CreateCompatibleDc(dc, null);
@@ -135,7 +135,7 @@ public unsafe class ComponentTests
     }
 
     [Fact]
-    public void Job18_QueryFieldTextByName()
+    public void QueryFieldTextByName()
     {
         void* db, statement;
         Assert.Equal(0, M.sqlite3_open(":memory:", &db));

@@ -4,7 +4,7 @@ using M = Module1;
 public unsafe class ModuleTests
 {
     [Fact]
-    public void Job19_LockCountsEachUserAndTheExitListsStartEmpty()
+    public void LockCountsEachUserAndTheExitListsStartEmpty()
     {
         while (M.HasLockObject()) M.DecrementLockCount();
         Assert.False(M.TryEnterLock());
